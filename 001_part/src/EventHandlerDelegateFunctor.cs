@@ -1,0 +1,56 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+internal class EventHandlerDelegateFunctor : IDisposable
+{
+    unsafe boost.ah* handler;
+
+    void DisposeManaged()
+    {
+        FreeHandler();
+    }
+
+    public EventHandler GetDelegate()
+    {
+        return Handler;
+    }
+
+    unsafe void FreeHandler()
+    {
+        boost.ah* sh = handler;
+        if (sh != null)
+        {
+            Module1.anz((boost.bj*)sh);
+            Module1.delete((void*)sh, 40ul);
+            // Clearing the pointer makes a second call a no-op, so repeated Dispose calls never
+            // free the native callback twice.
+            handler = null;
+        }
+    }
+
+    unsafe void Handler(object A_0, EventArgs A_1)
+    {
+        Module1.bat((boost.bj*)handler);
+    }
+
+    [HandleProcessCorruptedStateExceptions]
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    {
+        if (A_0)
+        {
+            DisposeManaged();
+        }
+        else
+        {
+            FreeHandler();
+        }
+    }
+
+    public void Dispose()
+    {
+        Dispose(true);
+        // The native callback is already freed here, so finalization is skipped.
+        GC.SuppressFinalize(this);
+    }
+}

@@ -1,0 +1,1076 @@
+using System.Runtime.InteropServices;
+using std;
+using cs;
+
+internal partial class Module1
+{
+	internal unsafe static void ezk(CDXAttribute* self)
+	{
+		mkc(*(int*)self);
+	}
+
+	internal unsafe static ushort ezl(CDXAttribute* self)
+	{
+		return *(ushort*)((nint)self + 8);
+	}
+
+	internal unsafe static uint ezm(CDXAttribute* self)
+	{
+		return (uint)(*(int*)((nint)self + 4));
+	}
+
+	internal unsafe static void* ezn(CDXAttribute* self)
+	{
+		return (void*)(*(int*)self);
+	}
+
+	internal unsafe static short ezq(CDXAttribute* self)
+	{
+		return ijz(*(int*)self);
+	}
+
+	internal unsafe static ushort ezr(CDXAttribute* self)
+	{
+		return ika(*(int*)self);
+	}
+
+	internal unsafe static int ezs(CDXAttribute* self)
+	{
+		return ikb(*(int*)self);
+	}
+
+	internal unsafe static uint ezt(CDXAttribute* self)
+	{
+		return ikc(*(int*)self);
+	}
+
+	internal unsafe static void ezu(CDXAttribute* self, sbyte* data, uint siz)
+	{
+		// mkc is called on the old pointer before the new data pointer and size are stored.
+		// Reversing these steps would lose the old pointer.
+		mkc(*(int*)self);
+		*(int*)self = (int)data;
+		*(int*)((nint)self + 4) = (int)siz;
+	}
+
+	internal unsafe static void ezv(CDXObject* self)
+	{
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ezw(CDXObject* self)
+	{
+		return true;
+	}
+
+	internal unsafe static int ezx(CDXObject* self)
+	{
+		return *(int*)((nint)self + 4);
+	}
+
+	internal unsafe static CDXObject* ezy(CDXObject* self)
+	{
+		return (CDXObject*)(*(int*)((nint)self + 20));
+	}
+
+	internal unsafe static CDXObject* mnz(CDXObject* self)
+	{
+		return (CDXObject*)(*(int*)((nint)self + 20));
+	}
+
+	internal unsafe static CDXAttributes* ezz(CDXObject* self)
+	{
+		return (CDXAttributes*)(*(int*)((nint)self + 16));
+	}
+
+	internal unsafe static void fab(CDXObject* self, int id)
+	{
+		*(int*)((nint)self + 4) = id;
+	}
+
+	internal unsafe static CDXObjectsByTag* fac(CDXObject* self)
+	{
+		return (CDXObjectsByTag*)(*(int*)((nint)self + 8));
+	}
+
+	internal unsafe static void faf(CDXObject* self, CDXString* inString)
+	{
+	}
+
+	internal unsafe static void fag(CDXObject* self, CDXFontTable* inFontTable)
+	{
+	}
+
+	internal unsafe static void fah(CDXObject* self, CDXFontTable* inFontTable)
+	{
+	}
+
+	internal unsafe static void fai(CDXColorTable* self)
+	{
+		gdu((ty*)self);
+	}
+
+	internal unsafe static CDXColorTable* faj(CDXColorTable* self, CDXColorTable* other)
+	{
+		fsw((ty*)self, (ty*)other);
+		return self;
+	}
+
+	internal unsafe static CDXColorTable* moa(CDXColorTable* self, CDXColorTable* other)
+	{
+		moq((ty*)self, (ty*)other);
+		return self;
+	}
+
+	internal unsafe static CDXColorTable* fak(CDXColorTable* self, CDXColorTable* other)
+	{
+		fsu((ty*)self, (ty*)other);
+		return self;
+	}
+
+	internal unsafe static CDXColorTable* mob(CDXColorTable* self, CDXColorTable* other)
+	{
+		mop((ty*)self, (ty*)other);
+		return self;
+	}
+
+	internal unsafe static csRange* fan(csRange* self, csRange* op2)
+	{
+		*(int*)self = *(int*)op2;
+		*(int*)((nint)self + 4) = *(int*)((nint)op2 + 4);
+		return self;
+	}
+
+	internal unsafe static csRange* fao(csRange* self, csRange* op2)
+	{
+		*(int*)self = *(int*)op2;
+		*(int*)((nint)self + 4) = *(int*)((nint)op2 + 4);
+		return self;
+	}
+
+	internal unsafe static csRange_double* fap(csRange_double* self, csRange_double* op2)
+	{
+		*(double*)self = *(double*)op2;
+		*(double*)((nint)self + 8) = *(double*)((nint)op2 + 8);
+		return self;
+	}
+
+	internal unsafe static csRange_double* faq(csRange_double* self, csRange_double* op2)
+	{
+		*(double*)self = *(double*)op2;
+		*(double*)((nint)self + 8) = *(double*)((nint)op2 + 8);
+		return self;
+	}
+
+	internal unsafe static CSWColor* far(CSWColor* self)
+	{
+		*(sbyte*)self = 0;
+		*(sbyte*)((nint)self + 1) = 0;
+		*(sbyte*)((nint)self + 2) = 0;
+		return self;
+	}
+
+	internal unsafe static CSWColor* fas(CSWColor* self, CSWColor* rhs)
+	{
+		*(sbyte*)self = *(sbyte*)rhs;
+		*(sbyte*)((nint)self + 1) = *(sbyte*)((nint)rhs + 1);
+		*(sbyte*)((nint)self + 2) = *(sbyte*)((nint)rhs + 2);
+		return self;
+	}
+
+	internal unsafe static CSWFloatColor* fat(CSWFloatColor* self, double ir, double ig, double ib, double ia)
+	{
+		*(float*)self = (float)ir;
+		*(float*)((nint)self + 4) = (float)ig;
+		*(float*)((nint)self + 8) = (float)ib;
+		*(float*)((nint)self + 12) = (float)ia;
+		return self;
+	}
+
+	internal unsafe static void fay(ModelDisplayProperties* self, ModelDisplayOption value)
+	{
+		*(sbyte*)((nint)self + 42) = (sbyte)value;
+		// mhz is called after the option byte is written, so the code behind it reads the new
+		// value.
+		mhz(self);
+	}
+
+	internal unsafe static void faz(ModelDisplayProperties* self, ModelDisplayMode value)
+	{
+		*(sbyte*)((nint)self + 41) = (sbyte)value;
+		mhz(self);
+	}
+
+	internal unsafe static ccObjectType fbm(ccObject* self)
+	{
+		return default(ccObjectType);
+	}
+
+	internal unsafe static ccObject* fbo(ccObject* self, ccObject* other)
+	{
+		*(int*)((nint)self + 4) = *(int*)((nint)other + 4);
+		return self;
+	}
+
+	internal unsafe static void* fbp(ccObject* self, uint flags)
+	{
+		mgt(self);
+		// Bit 0 of flags controls whether the 8-byte block is also freed after mgt. Without it the
+		// object is only torn down in place.
+		if ((flags & 1u) != 0u)
+		{
+			delete((void*)self, 8u);
+		}
+		return (void*)self;
+	}
+
+	internal unsafe static double fbr(csRealNum* self)
+	{
+		return *(double*)self;
+	}
+
+	internal unsafe static double fbs(csRealNum* self)
+	{
+		return *(double*)self;
+	}
+
+	internal unsafe static double fbt(csRealNum* self)
+	{
+		return *(double*)((nint)self + 8);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool fbw(csRealNum* self, csRealNum* v2)
+	{
+		// This returns the negation of mhu.
+		return (byte)(!mhu(self, v2) ? 1u : 0u) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool fbx(csRealNum* self, double tol)
+	{
+		double value = *(double*)self;
+		double magnitude;
+		// Taking the absolute value means a value within tol on either side of zero counts as
+		// zero. Example: -0.001 with tol 0.01 gives true.
+		magnitude = ((!(value > 0.0)) ? (0.0 - value) : value);
+		return magnitude <= tol;
+	}
+
+	internal unsafe static csRealNum* moc(csRealNum* self, csRealNum* other)
+	{
+		*(double*)self = *(double*)other;
+		*(double*)((nint)self + 8) = *(double*)((nint)other + 8);
+		return self;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool fca(csValenceList* self, csValenceList* rhs)
+	{
+		// Two lists are equal only when their entries and the int at offset 12 both match.
+		return ikf((lk*)self, (lk*)rhs) && *(int*)((nint)self + 12) == *(int*)((nint)rhs + 12);
+	}
+
+	internal unsafe static int fcc(csValenceList* self)
+	{
+		// The count is the byte span of the list shifted right by 2, so each entry is 4 bytes
+		// wide.
+		return *(int*)((nint)self + 4) - *(int*)self >> 2;
+	}
+
+	internal unsafe static int fcf(csValenceList* self)
+	{
+		return *(int*)((nint)self + 12);
+	}
+
+	internal unsafe static void fci(csValenceList* self)
+	{
+		gek((lk*)self);
+	}
+
+	internal unsafe static csValenceList* fcj(csValenceList* self, csValenceList* other)
+	{
+		ftl((lk*)self, (lk*)other);
+		*(int*)((nint)self + 12) = *(int*)((nint)other + 12);
+		return self;
+	}
+
+	internal unsafe static dp* fcm(csIsotope* self)
+	{
+		return (dp*)((nint)self + 32);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool fcs(csElement* self, csElement* B_elm)
+	{
+		// This returns the negation of mgx.
+		return (byte)(!mgx(self, B_elm) ? 1u : 0u) != 0;
+	}
+
+	internal unsafe static void fct(csElement* self, csIsotope* i)
+	{
+		frd((ll*)((nint)self + 24), i);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool fcu(csElement* self)
+	{
+		return *(int*)((nint)self + 60) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool fcv(csElement* self)
+	{
+		// The byte at offset 0 is the modified flag that the setters raise.
+		return *(byte*)self != 0;
+	}
+
+	internal unsafe static csRealNum* fcw(csElement* self)
+	{
+		return (csRealNum*)((nint)self + 8);
+	}
+
+	internal unsafe static ll* fcy(csElement* self)
+	{
+		return (ll*)((nint)self + 24);
+	}
+
+	internal unsafe static ElementNumber fcz(csElement* self)
+	{
+		return (ElementNumber)(*(int*)((nint)self + 36));
+	}
+
+	internal unsafe static short fda(csElement* self)
+	{
+		return *(short*)((nint)self + 40);
+	}
+
+	internal unsafe static dp* fdb(csElement* self)
+	{
+		return (dp*)((nint)self + 44);
+	}
+
+	internal unsafe static short fdc(csElement* self)
+	{
+		return (short)(*(int*)((nint)self + 80));
+	}
+
+	internal unsafe static dp* fde(csElement* self)
+	{
+		return (dp*)((nint)self + 84);
+	}
+
+	internal unsafe static csRealNum* fdf(csElement* self)
+	{
+		return (csRealNum*)((nint)self + 112);
+	}
+
+	internal unsafe static csRealNum* fdg(csElement* self)
+	{
+		return (csRealNum*)((nint)self + 128);
+	}
+
+	internal unsafe static csRealNum* fdh(csElement* self)
+	{
+		return (csRealNum*)((nint)self + 144);
+	}
+
+	internal unsafe static csRealNum* fdi(csElement* self)
+	{
+		return (csRealNum*)((nint)self + 160);
+	}
+
+	internal unsafe static csRealNum* fdj(csElement* self)
+	{
+		return (csRealNum*)((nint)self + 176);
+	}
+
+	internal unsafe static int fdk(csElement* self)
+	{
+		return *(int*)((nint)self + 192);
+	}
+
+	internal unsafe static int fdl(csElement* self)
+	{
+		return *(int*)((nint)self + 196);
+	}
+
+	internal unsafe static int fdm(csElement* self)
+	{
+		return *(int*)((nint)self + 200);
+	}
+
+	internal unsafe static dp* fdn(csElement* self)
+	{
+		return (dp*)((nint)self + 204);
+	}
+
+	internal unsafe static void fdp(csElement* self, dp* sym)
+	{
+		dp* asym;
+		asym = (dp*)((nint)self + 44);
+		// Only a real change to the symbol sets the dirty byte at offset 0. Assigning the same
+		// symbol leaves the element unmodified.
+		if (!jfq(sym, asym))
+		{
+			*(sbyte*)self = 1;
+			fvi(asym, sym);
+		}
+	}
+
+	internal unsafe static void fdr(csElement* self, dp* name)
+	{
+		dp* name2;
+		name2 = (dp*)((nint)self + 84);
+		if (!jfq(name2, name))
+		{
+			*(sbyte*)self = 1;
+			fvi(name2, name);
+		}
+	}
+
+	internal unsafe static void fdx(csElement* self, int rad)
+	{
+		// The dirty byte is set only when the new value differs, and the same rule holds for group
+		// and period below.
+		if (rad != *(int*)((nint)self + 192))
+		{
+			*(sbyte*)self = 1;
+			*(int*)((nint)self + 192) = rad;
+		}
+	}
+
+	internal unsafe static void fdy(csElement* self, int group)
+	{
+		if (group != *(int*)((nint)self + 196))
+		{
+			*(sbyte*)self = 1;
+			*(int*)((nint)self + 196) = group;
+		}
+	}
+
+	internal unsafe static void fdz(csElement* self, int period)
+	{
+		if (period != *(int*)((nint)self + 200))
+		{
+			*(sbyte*)self = 1;
+			*(int*)((nint)self + 200) = period;
+		}
+	}
+
+	internal unsafe static void fea(csElement* self, dp* disc)
+	{
+		dp* disc2;
+		disc2 = (dp*)((nint)self + 204);
+		if (!jfq(disc, disc2))
+		{
+			*(sbyte*)self = 1;
+			fvi(disc2, disc);
+		}
+	}
+
+	internal unsafe static cs_ElementState feb(csElement* self, float degreesCelsius)
+	{
+		// The order matters here. The boiling point has to be tested first, or every temperature
+		// above melting would report Liquid.
+		if (degreesCelsius > *(double*)((nint)self + 144))
+		{
+			return cs_ElementState.Gas;
+		}
+		if (degreesCelsius > *(double*)((nint)self + 128))
+		{
+			return cs_ElementState.Liquid;
+		}
+		return cs_ElementState.Solid;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool feg(csPeriodicTable* self, csPeriodicTable* B_ptab)
+	{
+		// This returns the negation of mhb.
+		return (byte)(!mhb(self, B_ptab) ? 1u : 0u) != 0;
+	}
+
+	internal unsafe static int fei(csPeriodicTable* self)
+	{
+		// Each element slot is 256 bytes, so the count is the byte span of the slot array shifted
+		// right by 8, minus one. Slot 0 is never a valid element. Example: a 104-slot array spans
+		// 26624 bytes, and 26624 >> 8 = 104, which gives 103 elements.
+		return (*(int*)((nint)self + 4 + 4) - *(int*)((nint)self + 4) >> 8) - 1;
+	}
+
+	internal unsafe static csElement* fej(csPeriodicTable* self, int elmNo)
+	{
+		bool inRange;
+		// Valid numbers run from 1 to the element count. Zero, negatives or numbers past the end
+		// give a null pointer rather than reading outside the array.
+		inRange = elmNo > 0 && elmNo <= (*(int*)((nint)self + 4 + 4) - *(int*)((nint)self + 4) >> 8) - 1;
+		int result;
+		// The element address is the array base plus elmNo * 256. Element 6 therefore sits 1536
+		// bytes past the base.
+		result = (inRange ? (elmNo * 256 + *(int*)((nint)self + 4)) : 0);
+		return (csElement*)result;
+	}
+
+	internal unsafe static csElement* moi(csPeriodicTable* self, int elmNo)
+	{
+		bool inRange;
+		inRange = elmNo > 0 && elmNo <= (*(int*)((nint)self + 4 + 4) - *(int*)((nint)self + 4) >> 8) - 1;
+		int result;
+		result = (inRange ? (elmNo * 256 + *(int*)((nint)self + 4)) : 0);
+		return (csElement*)result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool fen(int e)
+	{
+		// Below 11, only 3 and 4 qualify. Then 11 through 13 and the ranges 19–32, 37–51 and 55–84
+		// qualify, and every number from 87 up does too.
+		if (e < 11)
+		{
+			return e == 3 || e == 4;
+		}
+		if (e <= 13)
+		{
+			return true;
+		}
+		// Each unsigned subtraction tests a closed range in a single comparison. (uint)(e - 19) <=
+		// 13 holds exactly for e from 19 to 32, and any e below 19 wraps to a large value.
+		if ((uint)(e - 19) <= 13u || (uint)(e - 37) <= 14u || (uint)(e - 55) <= 29u)
+		{
+			return true;
+		}
+		return e >= 87;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool feo(int e)
+	{
+		// The ranges are 21–30, 39–48, 57–80 and 89–118.
+		return (uint)(e - 21) <= 9u || (uint)(e - 39) <= 9u || (uint)(e - 57) <= 23u || (uint)(e - 89) <= 29u;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool fep(int e)
+	{
+		switch (e)
+		{
+		case 3:
+		case 4:
+		case 11:
+		case 12:
+			return true;
+		}
+		return (uint)(e - 19) <= 11u || (uint)(e - 37) <= 11u || (uint)(e - 55) <= 25u || (uint)(e - 87) <= 31u;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool feq(int e)
+	{
+		// This is true for 1 through 103 except the numbers feo accepts, so e = 0 and any e above
+		// 103 give false.
+		return (byte)(((uint)(e - 1) <= 102u && !feo(e)) ? 1u : 0u) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool fer(int e)
+	{
+		// The range is 57 through 71.
+		return (byte)(((uint)(e - 57) <= 14u) ? 1u : 0u) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool fes(int e)
+	{
+		// The range is 89 through 103.
+		return (byte)(((uint)(e - 89) <= 14u) ? 1u : 0u) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool fet(int e)
+	{
+		switch (e)
+		{
+		case 3:
+		case 11:
+		case 19:
+		case 37:
+		case 55:
+		case 87:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool feu(int e)
+	{
+		// The accepted numbers are 4, 12, 20, 38, 56 and 88, each being the offset plus 4.
+		return (byte)((uint)(e - 4) switch
+		{
+			0u => true, 
+			8u => true, 
+			16u => true, 
+			34u => true, 
+			52u => true, 
+			84u => true, 
+			_ => false, 
+		} ? 1u : 0u) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool fev(int e)
+	{
+		// The accepted numbers are 5, 13, 31, 49 and 81.
+		return (byte)((e - 5) switch
+		{
+			0 => true, 
+			8 => true, 
+			26 => true, 
+			44 => true, 
+			76 => true, 
+			_ => false, 
+		} ? 1u : 0u) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool few(int e)
+	{
+		switch (e)
+		{
+		case 5:
+		case 13:
+		case 31:
+		case 49:
+		case 81:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool fex(int e)
+	{
+		switch (e)
+		{
+		case 6:
+		case 14:
+		case 32:
+		case 50:
+		case 82:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool fey(int e)
+	{
+		switch (e)
+		{
+		case 6:
+		case 14:
+		case 32:
+		case 50:
+		case 82:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool fez(int e)
+	{
+		switch (e)
+		{
+		case 7:
+		case 15:
+		case 33:
+		case 51:
+		case 83:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ffa(int e)
+	{
+		switch (e)
+		{
+		case 7:
+		case 15:
+		case 33:
+		case 51:
+		case 83:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ffb(int e)
+	{
+		switch (e)
+		{
+		case 7:
+		case 15:
+		case 33:
+		case 51:
+		case 83:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ffc(int e)
+	{
+		switch (e)
+		{
+		case 8:
+		case 16:
+		case 34:
+		case 52:
+		case 84:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ffd(int e)
+	{
+		switch (e)
+		{
+		case 8:
+		case 16:
+		case 34:
+		case 52:
+		case 84:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ffe(int e)
+	{
+		switch (e)
+		{
+		case 16:
+		case 34:
+		case 52:
+		case 84:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool fff(int e)
+	{
+		// All accepted numbers are odd, so an even e is rejected before the switch.
+		if ((e & 1) == 0)
+		{
+			return false;
+		}
+		switch (e)
+		{
+		case 9:
+		case 17:
+		case 35:
+		case 53:
+		case 85:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ffg(int e)
+	{
+		// All accepted numbers are even, so an odd e is rejected before the switch.
+		if ((e & 1) != 0)
+		{
+			return false;
+		}
+		switch (e)
+		{
+		case 2:
+		case 10:
+		case 18:
+		case 36:
+		case 54:
+		case 86:
+			return true;
+		default:
+			return false;
+		}
+	}
+
+	/// <summary>
+	/// The index steps up at 2, 10, 18, 36, 54 and 88. It is 6 for 89 through 124 and -1 above 124.
+	/// Zero and negative numbers give 0.
+	/// </summary>
+	internal static int ffh(int e)
+	{
+		if (e <= 2)
+		{
+			return 0;
+		}
+		if (e <= 10)
+		{
+			return 1;
+		}
+		if (e <= 18)
+		{
+			return 2;
+		}
+		if (e <= 36)
+		{
+			return 3;
+		}
+		if (e <= 54)
+		{
+			return 4;
+		}
+		if (e <= 88)
+		{
+			return 5;
+		}
+		int result;
+		if (e > 124)
+		{
+			result = -1;
+		}
+		else
+		{
+			result = 6;
+		}
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ffi(int e)
+	{
+		bool result;
+		if (e != 1)
+		{
+			// Beyond 1, this accepts 6 through 9 and 14 through 16.
+			if ((uint)(e - 6) <= 3u || (uint)(e - 14) <= 2u)
+			{
+				return true;
+			}
+			result = false;
+		}
+		else
+		{
+			result = true;
+		}
+		return (byte)(result ? 1u : 0u) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ffj(csPeriodicTable* self)
+	{
+		return *(byte*)((nint)self + 37) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ffk(csPeriodicTable* self)
+	{
+		// This is true only when the byte at offset 37 is clear and the element array is not
+		// empty.
+		return *(byte*)((nint)self + 37) == 0 && *(int*)((nint)self + 4) != *(int*)((nint)self + 4 + 4);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ffl(csPeriodicTable* self)
+	{
+		return *(byte*)((nint)self + 36) != 0;
+	}
+
+	internal unsafe static void ffm(csPeriodicTable* self, [MarshalAs(UnmanagedType.U1)] bool mod)
+	{
+		*(bool*)((nint)self + 36) = mod;
+	}
+
+	internal unsafe static cs_ElementState ffn(csPeriodicTable* self, int e, float degreesCelsius)
+	{
+		csElement* ptr;
+		// moi returns null for an out-of-range element number, and the reads below do not check
+		// for it. Callers must keep e in range, as checked by ffo.
+		ptr = moi(self, e);
+		cs_ElementState result;
+		// The boiling point at offset 144 is tested before the melting point at offset 128.
+		// Anything above boiling is Gas, anything above melting is Liquid, and everything else is
+		// Solid. A temperature exactly equal to a threshold stays in the lower state.
+		result = ((!(degreesCelsius > *(double*)((nint)ptr + 144))) ? ((!(degreesCelsius > *(double*)((nint)ptr + 128))) ? cs_ElementState.Solid : cs_ElementState.Liquid) : cs_ElementState.Gas);
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ffo(csPeriodicTable* self, int elmNo)
+	{
+		return elmNo > 0 && elmNo <= (*(int*)((nint)self + 4 + 4) - *(int*)((nint)self + 4) >> 8) - 1;
+	}
+
+	internal unsafe static void* ffp(csPeriodicTable* self, uint flags)
+	{
+		fee(self);
+		if ((flags & 1u) != 0u)
+		{
+			// Bit 0 decides whether the 40-byte table block is freed after fee has run.
+			delete((void*)self, 40u);
+		}
+		return (void*)self;
+	}
+
+	internal unsafe static void ffs(ccSparseSet_Unit* self)
+	{
+	}
+
+	internal static ValType.Type ffu([MarshalAs(UnmanagedType.U1)] bool value)
+	{
+		return ValType.Type.Type_Bool;
+	}
+
+	internal static ValType.Type ffu(sbyte value)
+	{
+		return ValType.Type.Type_Int8;
+	}
+
+	internal static ValType.Type ffu(short value)
+	{
+		return ValType.Type.Type_Int16;
+	}
+
+	internal static ValType.Type ffu(int value)
+	{
+		return ValType.Type.Type_Int32;
+	}
+
+	internal static ValType.Type ffu(long value)
+	{
+		return ValType.Type.Type_Int64;
+	}
+
+	internal static ValType.Type ffu(byte value)
+	{
+		return ValType.Type.Type_UInt8;
+	}
+
+	internal static ValType.Type ffu(ushort value)
+	{
+		return ValType.Type.Type_UInt16;
+	}
+
+	internal static ValType.Type ffu(uint value)
+	{
+		return ValType.Type.Type_UInt32;
+	}
+
+	internal static ValType.Type ffu(ulong value)
+	{
+		return ValType.Type.Type_UInt64;
+	}
+
+	internal static ValType.Type ffu(float value)
+	{
+		return ValType.Type.Type_Float;
+	}
+
+	internal static ValType.Type ffu(double value)
+	{
+		return ValType.Type.Type_Double;
+	}
+
+	internal unsafe static ValType.Type ffu(dp* value)
+	{
+		return ValType.Type.Type_StdString;
+	}
+
+	/// <summary>
+	/// Bool, the 8-bit types and strings are excluded.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ffv(ValType.Type type)
+	{
+		bool result;
+		switch (type)
+		{
+		case ValType.Type.Type_Int16:
+		case ValType.Type.Type_Int32:
+		case ValType.Type.Type_Int64:
+		case ValType.Type.Type_UInt16:
+		case ValType.Type.Type_UInt32:
+		case ValType.Type.Type_UInt64:
+		case ValType.Type.Type_Float:
+		case ValType.Type.Type_Double:
+			result = true;
+			break;
+		default:
+			result = false;
+			break;
+		}
+		return result;
+	}
+
+	internal unsafe static int ffz(NameValueCollection* self, dp* name)
+	{
+		sl* ptr;
+		int index;
+		index = 0;
+		NameValueCollection* entries;
+		entries = (NameValueCollection*)((nint)self + 4);
+		ptr = (sl*)entries;
+		// Each name/value entry takes 28 bytes. The entry count is the byte span divided by 28,
+		// and a span of zero skips the loop and returns -1.
+		if ((uint)((*(int*)((nint)ptr + 4) - *(int*)ptr) / 28) > 0u)
+		{
+			int offset;
+			offset = 0;
+			do
+			{
+				// The name is compared at the start of each 28-byte entry. The first match wins,
+				// so with duplicate names the lowest index is returned.
+				if (jfq((dp*)(offset + *(int*)entries), name))
+				{
+					return index;
+				}
+				index++;
+				offset += 28;
+				// The bounds are read again from the collection on every pass instead of being
+				// cached.
+				ptr = (sl*)entries;
+			}
+			while ((uint)index < (uint)((*(int*)((nint)ptr + 4) - *(int*)ptr) / 28));
+		}
+		// -1 means no entry matched, including when the collection is empty.
+		return -1;
+	}
+
+	internal unsafe static ColorByAtomProp* fgk(ColorByAtomProp* self, ColorByAtomProp* other)
+	{
+		// Two string fields, at offsets 0 and 24, are copied first. Then the int at offset 48 and
+		// the two doubles that follow it are copied.
+		fvi((dp*)self, (dp*)other);
+		fvi((dp*)((nint)self + 24), (dp*)((nint)other + 24));
+		*(int*)((nint)self + 48) = *(int*)((nint)other + 48);
+		*(double*)((nint)self + 48 + 8) = *(double*)((nint)other + 48 + 8);
+		*(double*)((nint)self + 48 + 8 + 8) = *(double*)((nint)other + 48 + 8 + 8);
+		return self;
+	}
+}
