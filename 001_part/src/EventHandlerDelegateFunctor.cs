@@ -6,6 +6,20 @@ internal class EventHandlerDelegateFunctor : IDisposable
 {
     unsafe boost.ah* handler;
 
+    /// <summary>
+    /// Copies the given callback into a new 40-byte block that this object owns.
+    /// </summary>
+    public unsafe EventHandlerDelegateFunctor(boost.ah* func)
+    {
+        handler = (boost.ah*)Module1.@new(40u);
+        Buffer.MemoryCopy(func, handler, 40, 40);
+    }
+
+    ~EventHandlerDelegateFunctor()
+    {
+        Dispose(false);
+    }
+
     void DisposeManaged()
     {
         FreeHandler();

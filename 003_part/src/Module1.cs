@@ -1,6 +1,7 @@
 using System.Runtime.InteropServices;
 using std;
 using cs;
+using dp = std.ec;
 
 internal partial class Module1
 {
@@ -821,7 +822,8 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The index steps up at 2, 10, 18, 36, 54 and 88. It is 6 for 89 through 124 and -1 above 124.
+	/// The index steps up after each noble gas: 2, 10, 18, 36, 54 and 86. It is 6 for 87 through 124
+	/// and -1 above 124.
 	/// Zero and negative numbers give 0.
 	/// </summary>
 	internal static int ffh(int e)
@@ -846,7 +848,7 @@ internal partial class Module1
 		{
 			return 4;
 		}
-		if (e <= 88)
+		if (e <= 86)
 		{
 			return 5;
 		}
@@ -1072,5 +1074,133 @@ internal partial class Module1
 		*(double*)((nint)self + 48 + 8) = *(double*)((nint)other + 48 + 8);
 		*(double*)((nint)self + 48 + 8 + 8) = *(double*)((nint)other + 48 + 8 + 8);
 		return self;
+	}
+
+	/// <summary>
+	/// Frees a CDX attribute's data block.
+	/// </summary>
+	internal unsafe static void mkc(int block)
+	{
+		delete((void*)block, 0uL);
+	}
+
+	/// <summary>
+	/// CDX data is little-endian: these read an INT16, UINT16, INT32 and UINT32 at the address.
+	/// </summary>
+	internal static short ijz(int data)
+	{
+		return (short)ika(data);
+	}
+
+	internal unsafe static ushort ika(int data)
+	{
+		return (ushort)(*(byte*)data | *(byte*)(data + 1) << 8);
+	}
+
+	internal static int ikb(int data)
+	{
+		return (int)ikc(data);
+	}
+
+	internal static uint ikc(int data)
+	{
+		return ika(data) | (uint)ika(data + 2) << 16;
+	}
+
+	/// <summary>
+	/// Records the change: the modified byte sits at offset 40, before the mode (41) and option (42).
+	/// </summary>
+	internal unsafe static void mhz(ModelDisplayProperties* self)
+	{
+		*(sbyte*)((nint)self + 40) = 1;
+	}
+
+	internal unsafe static void mgt(ccObject* self)
+	{
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mhu(csRealNum* self, csRealNum* v2)
+	{
+		return *(double*)self == *(double*)v2 && *(double*)((nint)self + 8) == *(double*)((nint)v2 + 8);
+	}
+
+	/// <summary>
+	/// Two elements are equal when every value the getters read is, isotopes included (count, 32
+	/// plain bytes and the string at offset 32 of each 56-byte isotope). The modified byte is not
+	/// compared.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mgx(csElement* self, csElement* B_elm)
+	{
+		if (!mhu(fcw(self), fcw(B_elm)) || fcz(self) != fcz(B_elm) || fda(self) != fda(B_elm) || !jfq(fdb(self), fdb(B_elm)) || fdc(self) != fdc(B_elm) || !jfq(fde(self), fde(B_elm)) || !mhu(fdf(self), fdf(B_elm)) || !mhu(fdg(self), fdg(B_elm)) || !mhu(fdh(self), fdh(B_elm)) || !mhu(fdi(self), fdi(B_elm)) || !mhu(fdj(self), fdj(B_elm)) || fdk(self) != fdk(B_elm) || fdl(self) != fdl(B_elm) || fdm(self) != fdm(B_elm) || !jfq(fdn(self), fdn(B_elm)))
+		{
+			return false;
+		}
+		ll* isotopes = fcy(self);
+		ll* others = fcy(B_elm);
+		int span = *(int*)((nint)isotopes + 4) - *(int*)isotopes;
+		if (span != *(int*)((nint)others + 4) - *(int*)others)
+		{
+			return false;
+		}
+		for (int offset = 0; offset < span; offset += 56)
+		{
+			nint isotope = *(int*)isotopes + offset;
+			nint other = *(int*)others + offset;
+			for (int i = 0; i < 32; i += 4)
+			{
+				if (*(int*)(isotope + i) != *(int*)(other + i))
+				{
+					return false;
+				}
+			}
+			if (!jfq((dp*)(isotope + 32), (dp*)(other + 32)))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Two tables are equal when they hold as many elements and each pair is equal.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mhb(csPeriodicTable* self, csPeriodicTable* B_ptab)
+	{
+		int count = fei(self);
+		if (count != fei(B_ptab))
+		{
+			return false;
+		}
+		for (int elmNo = 1; elmNo <= count; elmNo++)
+		{
+			if (!mgx(fej(self, elmNo), fej(B_ptab, elmNo)))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// The table's destructor: frees every slot's strings and isotope list, then the slot array.
+	/// </summary>
+	internal unsafe static void fee(csPeriodicTable* self)
+	{
+		nint slots = (nint)self + 4;
+		for (nint slot = *(int*)slots; slot < *(int*)(slots + 4); slot += 256)
+		{
+			StringFree((dp*)(slot + 44));
+			StringFree((dp*)(slot + 84));
+			StringFree((dp*)(slot + 204));
+			for (nint isotope = *(int*)(slot + 24); isotope < *(int*)(slot + 28); isotope += 56)
+			{
+				StringFree((dp*)(isotope + 32));
+			}
+			VectorFree((void*)(slot + 24));
+		}
+		VectorFree((void*)slots);
 	}
 }

@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
 using System.Runtime.InteropServices;
+using System.Threading;
 
 internal unsafe partial class Module1
 {
@@ -611,7 +616,7 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Writes value as a REG_SZ under the name key. The result is true only when RegSetValueExA
-    /// returns a nonzero error code. A null key returns false without writing.
+    /// succeeds (returns 0). A null key returns false without writing.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool cxy(HKEY__* pItemKey, std.ec* key, std.ec* value)
@@ -630,7 +635,7 @@ internal unsafe partial class Module1
             {
                 keyText = *(sbyte**)key;
             }
-            if (RegSetValueExA(pItemKey, keyText, 0u, 1u, pvData, cbData) != 0)
+            if (RegSetValueExA(pItemKey, keyText, 0u, 1u, pvData, cbData) == 0)
             {
                 return true;
             }
@@ -1211,5 +1216,176 @@ internal unsafe partial class Module1
         *(int*)((int)_This + 4) = 0;
         *(int*)((int)_This + 8) = 0;
         return _This;
+    }
+
+    static readonly Dictionary<int, Stream> netFileSources = new Dictionary<int, Stream>();
+
+    static AFX_MSGMAP* getNetFileDlgMessageMap;
+
+    internal static unsafe uint cxq(CGetNetFile* _This)
+    {
+        return *(uint*)((int)_This + 68);
+    }
+
+    /// <summary>
+    /// Starts ProcDownloadNetFile on a new thread: the state at +116 becomes 1 (running) and the
+    /// thread's id is kept at +112.
+    /// </summary>
+    internal static unsafe void StartDownloadNetFile(CGetNetFile* _This)
+    {
+        int download = (int)_This;
+        Thread thread = new Thread(() => ProcDownloadNetFile((void*)download));
+        thread.IsBackground = true;
+        *(int*)((int)_This + 116) = 1;
+        *(int*)((int)_This + 112) = thread.ManagedThreadId;
+        thread.Start();
+    }
+
+    /// <summary>
+    /// Opens the source URL (the string at +4) with .NET's web client; status 1 when it cannot.
+    /// </summary>
+    internal static unsafe void cxk(CGetNetFile* _This)
+    {
+        try
+        {
+            Stream source = new WebClient().OpenRead(Marshal.PtrToStringAnsi((IntPtr)StringText((std.ec*)((int)_This + 4))));
+            lock (netFileSources)
+            {
+                netFileSources[(int)_This] = source;
+            }
+        }
+        catch (Exception)
+        {
+            *(int*)((int)_This + 140) = 1;
+        }
+    }
+
+    /// <summary>
+    /// Copies the opened source to the local path at +76; status 2 when that fails.
+    /// </summary>
+    internal static unsafe void cxl(CGetNetFile* _This)
+    {
+        Stream source;
+        lock (netFileSources)
+        {
+            if (!netFileSources.TryGetValue((int)_This, out source))
+            {
+                return;
+            }
+            netFileSources.Remove((int)_This);
+        }
+        using (source)
+        {
+            try
+            {
+                using (FileStream file = File.Create(Marshal.PtrToStringAnsi((IntPtr)StringText((std.ec*)((int)_This + 76)))))
+                {
+                    source.CopyTo(file);
+                }
+            }
+            catch (Exception)
+            {
+                *(int*)((int)_This + 140) = 2;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Checks the copy: status 3 when its start holds an HTML page in place of the file.
+    /// </summary>
+    internal static unsafe void cxm(CGetNetFile* _This)
+    {
+        if (*(int*)((int)_This + 140) != 0)
+        {
+            return;
+        }
+        byte[] head = new byte[4096];
+        int length;
+        using (FileStream file = File.OpenRead(Marshal.PtrToStringAnsi((IntPtr)StringText((std.ec*)((int)_This + 76)))))
+        {
+            length = file.Read(head, 0, head.Length);
+        }
+        sbyte* text = (sbyte*)@new((uint)length + 1u);
+        Marshal.Copy(head, 0, (IntPtr)text, length);
+        sbyte* tag = ArenaText("<html");
+        if (cxt(_This, text, (uint)length, tag))
+        {
+            *(int*)((int)_This + 140) = 3;
+        }
+        delete(tag, 6uL);
+        delete(text, (uint)length + 1u);
+    }
+
+    /// <summary>
+    /// Ends the run: the state at +116 returns to 0 and, when notify is set, the status is posted to
+    /// the window in the low word.
+    /// </summary>
+    internal static unsafe void cxo(CGetNetFile* _This, [MarshalAs(UnmanagedType.U1)] bool notify)
+    {
+        *(int*)((int)_This + 116) = 0;
+        if (notify)
+        {
+            cxj(_This, 0, (ushort)*(int*)((int)_This + 140));
+        }
+    }
+
+    internal static unsafe AFX_MSGMAP* czo()
+    {
+        lock (netFileSources)
+        {
+            if (getNetFileDlgMessageMap == null)
+            {
+                getNetFileDlgMessageMap = (AFX_MSGMAP*)@new(8u);
+            }
+            return getNetFileDlgMessageMap;
+        }
+    }
+
+    internal static unsafe int czq(CGetNetFileDlg* _This, ushort hi, ushort lw)
+    {
+        return NetFileOutcome(_This, lw);
+    }
+
+    internal static unsafe int czr(CGetNetFileDlg* _This, ushort hi, ushort lw)
+    {
+        return NetFileOutcome(_This, lw);
+    }
+
+    internal static unsafe int czs(CGetNetFileDlg* _This, ushort hi, ushort lw)
+    {
+        return NetFileOutcome(_This, lw);
+    }
+
+    /// <summary>
+    /// Writes a download's outcome, by its status, to the status line and answers 1.
+    /// </summary>
+    static unsafe int NetFileOutcome(CGetNetFileDlg* _This, ushort status)
+    {
+        string outcome = status switch
+        {
+            0 => "Download complete.",
+            1 => "The file could not be opened.",
+            2 => "The file could not be saved.",
+            3 => "A web page came in place of the file.",
+            4 => "Download stopped.",
+            _ => "Download failed.",
+        };
+        sbyte* text = ArenaText(outcome);
+        dak(_This, text);
+        delete(text, 0uL);
+        return 1;
+    }
+
+    internal static unsafe void daf(CGetNetFileDlg* _This)
+    {
+        dal(_This);
+    }
+
+    /// <summary>
+    /// Selects the first entry of combo box index.
+    /// </summary>
+    internal static unsafe void czw(CGetNetFileDlg* _This, int index)
+    {
+        SetCurSel(*dat((std.ll*)((int)_This + 304), (uint)index), 0);
     }
 }

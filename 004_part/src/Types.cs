@@ -1,0 +1,8 @@
+// Declarations of the native types that part 004 reaches by byte offset; the code declares no fields.
+internal struct CGetNetFile { }
+internal struct CGetNetFileDlg { }
+
+internal struct ExtensionMenuMap
+{
+    internal struct MapKey { }
+}

@@ -1,0 +1,3 @@
+using System.Reflection;
+
+[assembly: AssemblyFileVersion(GlobalConstants.OfficeVersionMajorString + ".0.0.0")]

@@ -1,0 +1,26 @@
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Builds native objects in the arena for the tests, through the parts' own string code.
+/// </summary>
+static unsafe class Native
+{
+    /// <summary>
+    /// A zeroed block of size bytes from the arena.
+    /// </summary>
+    public static T* Block<T>(uint size) where T : unmanaged => (T*)Module1.@new(size);
+
+    /// <summary>
+    /// A std string in the arena holding value.
+    /// </summary>
+    public static std.ec* Str(string value)
+    {
+        std.ec* s = Block<std.ec>(24u);
+        Module1.cct(s, Module1.ArenaText(value));
+        return s;
+    }
+
+    public static string Text(std.ec* s) => Marshal.PtrToStringAnsi((System.IntPtr)Module1.StringText(s));
+
+    public static string Text(sbyte* s) => Marshal.PtrToStringAnsi((System.IntPtr)s);
+}
