@@ -1,4 +1,9 @@
 using System.Runtime.InteropServices;
+using Xunit;
+
+// Windows Forms under Mono, the shared message queue and the checks that a block was freed (by
+// deleting it again) all need the tests to run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
 /// Builds native objects in the arena for the tests, through the parts' own string code.

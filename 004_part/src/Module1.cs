@@ -1242,10 +1242,19 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Opens the source URL (the string at +4) with .NET's web client; status 1 when it cannot.
+    /// Opens the source URL (the string at +4) with .NET's web client; status 1 when it cannot. A
+    /// source left open by a stopped run is closed first.
     /// </summary>
     internal static unsafe void cxk(CGetNetFile* _This)
     {
+        lock (netFileSources)
+        {
+            if (netFileSources.TryGetValue((int)_This, out Stream stale))
+            {
+                stale.Dispose();
+                netFileSources.Remove((int)_This);
+            }
+        }
         try
         {
             Stream source = new WebClient().OpenRead(Marshal.PtrToStringAnsi((IntPtr)StringText((std.ec*)((int)_This + 4))));
@@ -1331,14 +1340,11 @@ internal unsafe partial class Module1
 
     internal static unsafe AFX_MSGMAP* czo()
     {
-        lock (netFileSources)
+        if (getNetFileDlgMessageMap == null)
         {
-            if (getNetFileDlgMessageMap == null)
-            {
-                getNetFileDlgMessageMap = (AFX_MSGMAP*)@new(8u);
-            }
-            return getNetFileDlgMessageMap;
+            getNetFileDlgMessageMap = (AFX_MSGMAP*)@new(8u);
         }
+        return getNetFileDlgMessageMap;
     }
 
     internal static unsafe int czq(CGetNetFileDlg* _This, ushort hi, ushort lw)
@@ -1386,6 +1392,6 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe void czw(CGetNetFileDlg* _This, int index)
     {
-        SetCurSel(*dat((std.ll*)((int)_This + 304), (uint)index), 0);
+        SetCurSel((CComboBox*)*(int*)dat((std.ll*)((int)_This + 304), (uint)index), 0);
     }
 }
