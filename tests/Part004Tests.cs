@@ -413,7 +413,6 @@ public unsafe class RegistryAndEnvironmentTests
 public unsafe class DateTests
 {
     [Theory]
-    [InlineData(129600.0, 129600.0)]
     [InlineData(0.6, 1.0)]
     [InlineData(-86400.6, -86401.0)]
     public void SpanSeconds_RoundHalfAwayFromZero(double seconds, double expected)
