@@ -86,12 +86,12 @@ internal unsafe partial class Module1
         }
         Buffer.MemoryCopy(_Ptr, text + _Keep, _Count, _Count);
         text[size] = 0;
-        if (text != old && onHeap)
-        {
-            delete(old, capacity + 1u);
-        }
         if (text != old)
         {
+            if (onHeap)
+            {
+                delete(old, capacity + 1u);
+            }
             *(sbyte**)_This = text;
         }
         *(uint*)((int)_This + 16) = size;
