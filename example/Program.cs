@@ -1,5 +1,5 @@
 // The host's part, and no more: for each atomic number on the command line, the element's period
-// row (ffh) and the families that part 003 puts it in.
+// row (ffh) and the families that Module1.Chemistry.cs puts it in.
 using System;
 using System.Linq;
 

@@ -67,7 +67,7 @@ public class ListViewItemComparerTests
     }
 }
 
-public class Part005Tests
+public class GlobalConstantsTests
 {
     [Fact]
     public void File_version_is_the_librarys_own_and_a_host_makes_the_add_in_base()

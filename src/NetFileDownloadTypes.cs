@@ -1,4 +1,4 @@
-// Declarations of the native types that part 004 reaches by byte offset; the code declares no fields.
+// Declarations of the native types that Module1.NetFileDownload.cs reaches by byte offset; the code declares no fields.
 internal struct CGetNetFile { }
 internal struct CGetNetFileDlg { }
 

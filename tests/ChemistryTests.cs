@@ -5,7 +5,7 @@ using Xunit;
 using static Module1;
 using static Native;
 
-public unsafe class Part003Tests
+public unsafe class ChemistryTests
 {
     delegate void Edit(csElement* e);
 

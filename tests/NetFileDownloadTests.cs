@@ -1,4 +1,3 @@
-// Part 004: sorting, strings, vectors, the net file download and its dialog, registry, environment, dates.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +10,7 @@ using System.Threading.Tasks;
 using Microsoft.Win32;
 using Xunit;
 
-static unsafe class Part004
+static unsafe class Helpers
 {
     // An arena array of 24-byte std strings.
     public static std.ec* Strings(params string[] values)
@@ -51,9 +50,9 @@ public unsafe class SortingTests
     [Fact]
     public void Pivot_MedianOfThree_AndOfNineAbove40()
     {
-        std.ec* three = Part004.Strings("pear", "apple", "fig");
+        std.ec* three = Helpers.Strings("pear", "apple", "fig");
         Module1.ctw(three, three + 24, three + 48, default);
-        Assert.Equal(new[] { "apple", "fig", "pear" }, Part004.Texts(three, 3));
+        Assert.Equal(new[] { "apple", "fig", "pear" }, Helpers.Texts(three, 3));
 
         // Every 6th of 49: medians of (a b c) (x y z) (g h i) are b, y, h, and theirs is h.
         string[] values = Enumerable.Repeat("m", 49).ToArray();
@@ -61,7 +60,7 @@ public unsafe class SortingTests
         {
             values[i * 6] = "abcxyzghi"[i].ToString();
         }
-        std.ec* many = Part004.Strings(values);
+        std.ec* many = Helpers.Strings(values);
         Module1.ctw(many, many + 24 * 24, many + 48 * 24, default);
         Assert.Equal("h", Native.Text(many + 24 * 24));
     }
@@ -71,7 +70,7 @@ public unsafe class SortingTests
     {
         string[] values = { "banana", "kiwi", "apple pie", "grape", "cherry", "pear", "a string longer than fifteen", "fig", "date", "apple" };
         int n = values.Length;
-        std.ec* first = Part004.Strings(values);
+        std.ec* first = Helpers.Strings(values);
         // Builds the heap from the last parent up, then pops each top to the end of the shrinking heap.
         for (int hole = n / 2 - 1; hole >= 0; hole--)
         {
@@ -82,15 +81,15 @@ public unsafe class SortingTests
             std.ec* end = first + last * 24;
             Module1.cvd(first, end, end, Native.Str(Native.Text(end)), default);
         }
-        Assert.Equal(values.OrderBy(v => v, StringComparer.Ordinal), Part004.Texts(first, n));
+        Assert.Equal(values.OrderBy(v => v, StringComparer.Ordinal), Helpers.Texts(first, n));
     }
 
     [Fact]
     public void CopyBackward_HandlesOverlap()
     {
-        std.ec* first = Part004.Strings("a", "b", "c", "d", "e");
+        std.ec* first = Helpers.Strings("a", "b", "c", "d", "e");
         Assert.True(Module1.cuc(first, first + 3 * 24, first + 4 * 24) == first + 24);
-        Assert.Equal(new[] { "a", "a", "b", "c", "e" }, Part004.Texts(first, 5));
+        Assert.Equal(new[] { "a", "a", "b", "c", "e" }, Helpers.Texts(first, 5));
     }
 }
 
@@ -161,7 +160,7 @@ public unsafe class VectorTests
             Module1.exv(v, Native.Str(value));
         }
         Assert.Equal(10 * 24, *(int*)((int)v + 4) - *(int*)v);
-        Assert.Equal(values, Part004.Texts((std.ec*)*(int*)v, 10));
+        Assert.Equal(values, Helpers.Texts((std.ec*)*(int*)v, 10));
     }
 
     [Fact]
@@ -214,14 +213,14 @@ public unsafe class NetFileTests
     // Starts download 42 of url to local; its window records each (message, wParam, lParam).
     static CGetNetFile* Start(string url, string local, List<(uint, uint, uint)> posted)
     {
-        CGetNetFile* p = Part004.Download(42, Module1.CreateWindow((m, w, l) => { posted.Add((m, w, l)); return 0; }));
+        CGetNetFile* p = Helpers.Download(42, Module1.CreateWindow((m, w, l) => { posted.Add((m, w, l)); return 0; }));
         Module1.cct((std.ec*)((int)p + 4), Module1.ArenaText(url));
         Module1.cct((std.ec*)((int)p + 76), Module1.ArenaText(local));
         Module1.StartDownloadNetFile(p);
         return p;
     }
 
-    static string TempPath() => Path.Combine(Path.GetTempPath(), "part004-" + Guid.NewGuid().ToString("N"));
+    static string TempPath() => Path.Combine(Path.GetTempPath(), "netfile-" + Guid.NewGuid().ToString("N"));
 
     [Theory]
     [InlineData(true)]
@@ -232,7 +231,7 @@ public unsafe class NetFileTests
         File.WriteAllText(source, body);
         var posted = new List<(uint, uint, uint)>();
         CGetNetFile* p = Start(overHttp ? Serve(body) : new Uri(source).AbsoluteUri, local, posted);
-        Part004.Pump(() => posted.Count > 0);
+        Helpers.Pump(() => posted.Count > 0);
         Assert.Equal(new[] { (1025u, 42u, 0u) }, posted);
         Assert.Equal(0, *(int*)((int)p + 140));
         Assert.Equal(body, File.ReadAllText(local));
@@ -248,7 +247,7 @@ public unsafe class NetFileTests
         string local = TempPath();
         var posted = new List<(uint, uint, uint)>();
         CGetNetFile* p = Start(page == null ? new Uri(TempPath()).AbsoluteUri : Serve(page), local, posted);
-        Part004.Pump(() => posted.Count > 0);
+        Helpers.Pump(() => posted.Count > 0);
         Assert.Equal(new[] { (1025u, 42u, status) }, posted);
         Assert.Equal(status, *(uint*)((int)p + 140));
         Assert.False(File.Exists(local));
@@ -265,7 +264,7 @@ public unsafe class NetFileTests
         Assert.True(requested.Wait(5000));
         Assert.True(Module1.cxp(p));
         release.Set();
-        Part004.Pump(() => *((byte*)p + 144) == 0);
+        Helpers.Pump(() => *((byte*)p + 144) == 0);
         while (Module1.DispatchMessage(100))
         {
         }
@@ -321,11 +320,11 @@ public unsafe class NetFileDialogTests
         for (int id = 11; id <= 13; id++)
         {
             Item(dlg, 2012, "");
-            Assert.Equal(1, Module1.cxi(Part004.Download(id, window), 0, 0));
+            Assert.Equal(1, Module1.cxi(Helpers.Download(id, window), 0, 0));
             Assert.Contains("complete", Item(dlg, 2012));
         }
         Item(dlg, 2012, "");
-        Assert.Equal(0, Module1.cxi(Part004.Download(99, window), 0, 0));
+        Assert.Equal(0, Module1.cxi(Helpers.Download(99, window), 0, 0));
         Assert.Equal("", Item(dlg, 2012));
     }
 
@@ -333,11 +332,11 @@ public unsafe class NetFileDialogTests
     public void PostedNotice_ShowsOutcomeByStatus()
     {
         CGetNetFileDlg* dlg = Dialog(out int window);
-        Module1.cxj(Part004.Download(12, window), 0, 0);
-        Part004.Pump(() => Item(dlg, 2012) != null);
+        Module1.cxj(Helpers.Download(12, window), 0, 0);
+        Helpers.Pump(() => Item(dlg, 2012) != null);
         string complete = Item(dlg, 2012);
-        Module1.cxj(Part004.Download(12, window), 0, 1);
-        Part004.Pump(() => Item(dlg, 2012) != complete);
+        Module1.cxj(Helpers.Download(12, window), 0, 1);
+        Helpers.Pump(() => Item(dlg, 2012) != complete);
         Assert.Contains("complete", complete);
         Assert.DoesNotContain("complete", Item(dlg, 2012));
     }
@@ -389,7 +388,7 @@ public unsafe class RegistryAndEnvironmentTests
     {
         using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\ManagedLayerTests"))
         {
-            string name = "Part004-" + Guid.NewGuid().ToString("N");
+            string name = "NetFile-" + Guid.NewGuid().ToString("N");
             Assert.True(Module1.cxy(Module1.OpenKeyHandle(key), Native.Str(name), Native.Str("a value past sixteen chars")));
             Assert.Equal("a value past sixteen chars", key.GetValue(name));
             key.DeleteValue(name);
@@ -401,7 +400,7 @@ public unsafe class RegistryAndEnvironmentTests
     [Fact]
     public void EnvironmentVariable_TooSmallBufferGivesSizeNeeded_UnsetGives0()
     {
-        string name = "PART004_" + Guid.NewGuid().ToString("N");
+        string name = "NETFILE_" + Guid.NewGuid().ToString("N");
         sbyte* buffer = Native.Block<sbyte>(2);
         Environment.SetEnvironmentVariable(name, "hello");
         Assert.Equal(6u, Module1.GetEnvironmentVariable(Module1.ArenaText(name), buffer, 2));
