@@ -1,5 +1,5 @@
 // The host's part, and no more: for each atomic number on the command line, the element's period
-// row (ffh) and the families that Module1.Chemistry.cs puts it in.
+// row (PeriodRow) and the families that Module1.Chemistry.cs puts it in.
 using System;
 using System.Linq;
 
@@ -7,21 +7,21 @@ static class Program
 {
     static readonly (string Family, Func<int, bool> Test)[] Families =
     {
-        ("metal", Module1.fen),
-        ("transition metal", Module1.feo),
-        ("s-, d- or f-block metal", Module1.fep),
-        ("main group", Module1.feq),
-        ("lanthanide", Module1.fer),
-        ("actinide", Module1.fes),
-        ("alkali metal", Module1.fet),
-        ("alkaline earth metal", Module1.feu),
-        ("boron group", Module1.fev),
-        ("carbon group", Module1.fex),
-        ("nitrogen group", Module1.fez),
-        ("oxygen group", Module1.ffc),
-        ("chalcogen below oxygen", Module1.ffe),
-        ("halogen", Module1.fff),
-        ("noble gas", Module1.ffg),
+        ("metal", Module1.IsMetal),
+        ("transition metal", Module1.IsTransitionMetal),
+        ("s-, d- or f-block metal", Module1.IsSBlockOrTransitionMetal),
+        ("main group", Module1.IsMainGroup),
+        ("lanthanide", Module1.IsLanthanide),
+        ("actinide", Module1.IsActinide),
+        ("alkali metal", Module1.IsAlkaliMetal),
+        ("alkaline earth metal", Module1.IsAlkalineEarthMetal),
+        ("boron group", Module1.IsBoronGroup),
+        ("carbon group", Module1.IsCarbonGroup),
+        ("nitrogen group", Module1.IsNitrogenGroup),
+        ("oxygen group", Module1.IsOxygenGroup),
+        ("chalcogen below oxygen", Module1.IsHeavyChalcogen),
+        ("halogen", Module1.IsHalogen),
+        ("noble gas", Module1.IsNobleGas),
         ("common nonmetal", Module1.ffi),
     };
 
@@ -31,7 +31,7 @@ static class Program
         {
             int e = int.Parse(arg);
             string families = string.Join(", ", Families.Where(f => f.Test(e)).Select(f => f.Family));
-            Console.WriteLine($"{e}: row {Module1.ffh(e)}; {(families.Length == 0 ? "no family" : families)}");
+            Console.WriteLine($"{e}: row {Module1.PeriodRow(e)}; {(families.Length == 0 ? "no family" : families)}");
         }
     }
 }

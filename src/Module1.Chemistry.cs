@@ -5,51 +5,51 @@ using dp = std.ec;
 
 internal partial class Module1
 {
-	internal unsafe static void ezk(CDXAttribute* self)
+	internal unsafe static void CDXAttributeFree(CDXAttribute* self)
 	{
-		mkc(*(int*)self);
+		CDXFreeData(*(int*)self);
 	}
 
-	internal unsafe static ushort ezl(CDXAttribute* self)
+	internal unsafe static ushort CDXAttributeTag(CDXAttribute* self)
 	{
 		return *(ushort*)((nint)self + 8);
 	}
 
-	internal unsafe static uint ezm(CDXAttribute* self)
+	internal unsafe static uint CDXAttributeSize(CDXAttribute* self)
 	{
 		return (uint)(*(int*)((nint)self + 4));
 	}
 
-	internal unsafe static void* ezn(CDXAttribute* self)
+	internal unsafe static void* CDXAttributeData(CDXAttribute* self)
 	{
 		return (void*)(*(int*)self);
 	}
 
-	internal unsafe static short ezq(CDXAttribute* self)
+	internal unsafe static short CDXAttributeInt16(CDXAttribute* self)
 	{
-		return ijz(*(int*)self);
+		return CDXReadInt16(*(int*)self);
 	}
 
-	internal unsafe static ushort ezr(CDXAttribute* self)
+	internal unsafe static ushort CDXAttributeUInt16(CDXAttribute* self)
 	{
-		return ika(*(int*)self);
+		return CDXReadUInt16(*(int*)self);
 	}
 
-	internal unsafe static int ezs(CDXAttribute* self)
+	internal unsafe static int CDXAttributeInt32(CDXAttribute* self)
 	{
-		return ikb(*(int*)self);
+		return CDXReadInt32(*(int*)self);
 	}
 
-	internal unsafe static uint ezt(CDXAttribute* self)
+	internal unsafe static uint CDXAttributeUInt32(CDXAttribute* self)
 	{
-		return ikc(*(int*)self);
+		return CDXReadUInt32(*(int*)self);
 	}
 
-	internal unsafe static void ezu(CDXAttribute* self, sbyte* data, uint siz)
+	internal unsafe static void CDXAttributeSetData(CDXAttribute* self, sbyte* data, uint siz)
 	{
-		// mkc is called on the old pointer before the new data pointer and size are stored.
+		// CDXFreeData is called on the old pointer before the new data pointer and size are stored.
 		// Reversing these steps would lose the old pointer.
-		mkc(*(int*)self);
+		CDXFreeData(*(int*)self);
 		*(int*)self = (int)data;
 		*(int*)((nint)self + 4) = (int)siz;
 	}
@@ -64,32 +64,32 @@ internal partial class Module1
 		return true;
 	}
 
-	internal unsafe static int ezx(CDXObject* self)
+	internal unsafe static int CDXObjectId(CDXObject* self)
 	{
 		return *(int*)((nint)self + 4);
 	}
 
-	internal unsafe static CDXObject* ezy(CDXObject* self)
+	internal unsafe static CDXObject* CDXObjectParent(CDXObject* self)
 	{
 		return (CDXObject*)(*(int*)((nint)self + 20));
 	}
 
-	internal unsafe static CDXObject* mnz(CDXObject* self)
+	internal unsafe static CDXObject* CDXObjectParentConst(CDXObject* self)
 	{
 		return (CDXObject*)(*(int*)((nint)self + 20));
 	}
 
-	internal unsafe static CDXAttributes* ezz(CDXObject* self)
+	internal unsafe static CDXAttributes* CDXObjectAttributes(CDXObject* self)
 	{
 		return (CDXAttributes*)(*(int*)((nint)self + 16));
 	}
 
-	internal unsafe static void fab(CDXObject* self, int id)
+	internal unsafe static void CDXObjectSetId(CDXObject* self, int id)
 	{
 		*(int*)((nint)self + 4) = id;
 	}
 
-	internal unsafe static CDXObjectsByTag* fac(CDXObject* self)
+	internal unsafe static CDXObjectsByTag* CDXObjectChildren(CDXObject* self)
 	{
 		return (CDXObjectsByTag*)(*(int*)((nint)self + 8));
 	}
@@ -106,64 +106,64 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static void fai(CDXColorTable* self)
+	internal unsafe static void CDXColorTableFree(CDXColorTable* self)
 	{
-		gdu((ty*)self);
+		ColorVectorFree((ty*)self);
 	}
 
-	internal unsafe static CDXColorTable* faj(CDXColorTable* self, CDXColorTable* other)
+	internal unsafe static CDXColorTable* CDXColorTableAssign(CDXColorTable* self, CDXColorTable* other)
 	{
-		fsw((ty*)self, (ty*)other);
+		ColorVectorAssign((ty*)self, (ty*)other);
 		return self;
 	}
 
-	internal unsafe static CDXColorTable* moa(CDXColorTable* self, CDXColorTable* other)
+	internal unsafe static CDXColorTable* CDXColorTableMoveAssign(CDXColorTable* self, CDXColorTable* other)
 	{
-		moq((ty*)self, (ty*)other);
+		ColorVectorMoveAssign((ty*)self, (ty*)other);
 		return self;
 	}
 
-	internal unsafe static CDXColorTable* fak(CDXColorTable* self, CDXColorTable* other)
+	internal unsafe static CDXColorTable* CDXColorTableCopy(CDXColorTable* self, CDXColorTable* other)
 	{
-		fsu((ty*)self, (ty*)other);
+		ColorVectorCopy((ty*)self, (ty*)other);
 		return self;
 	}
 
-	internal unsafe static CDXColorTable* mob(CDXColorTable* self, CDXColorTable* other)
+	internal unsafe static CDXColorTable* CDXColorTableMove(CDXColorTable* self, CDXColorTable* other)
 	{
-		mop((ty*)self, (ty*)other);
+		ColorVectorMove((ty*)self, (ty*)other);
 		return self;
 	}
 
-	internal unsafe static csRange* fan(csRange* self, csRange* op2)
+	internal unsafe static csRange* RangeAssign(csRange* self, csRange* op2)
 	{
 		*(int*)self = *(int*)op2;
 		*(int*)((nint)self + 4) = *(int*)((nint)op2 + 4);
 		return self;
 	}
 
-	internal unsafe static csRange* fao(csRange* self, csRange* op2)
+	internal unsafe static csRange* RangeMoveAssign(csRange* self, csRange* op2)
 	{
 		*(int*)self = *(int*)op2;
 		*(int*)((nint)self + 4) = *(int*)((nint)op2 + 4);
 		return self;
 	}
 
-	internal unsafe static csRange_double* fap(csRange_double* self, csRange_double* op2)
+	internal unsafe static csRange_double* RangeDoubleAssign(csRange_double* self, csRange_double* op2)
 	{
 		*(double*)self = *(double*)op2;
 		*(double*)((nint)self + 8) = *(double*)((nint)op2 + 8);
 		return self;
 	}
 
-	internal unsafe static csRange_double* faq(csRange_double* self, csRange_double* op2)
+	internal unsafe static csRange_double* RangeDoubleMoveAssign(csRange_double* self, csRange_double* op2)
 	{
 		*(double*)self = *(double*)op2;
 		*(double*)((nint)self + 8) = *(double*)((nint)op2 + 8);
 		return self;
 	}
 
-	internal unsafe static CSWColor* far(CSWColor* self)
+	internal unsafe static CSWColor* CSWColorInit(CSWColor* self)
 	{
 		*(sbyte*)self = 0;
 		*(sbyte*)((nint)self + 1) = 0;
@@ -171,7 +171,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static CSWColor* fas(CSWColor* self, CSWColor* rhs)
+	internal unsafe static CSWColor* CSWColorAssign(CSWColor* self, CSWColor* rhs)
 	{
 		*(sbyte*)self = *(sbyte*)rhs;
 		*(sbyte*)((nint)self + 1) = *(sbyte*)((nint)rhs + 1);
@@ -179,7 +179,7 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static CSWFloatColor* fat(CSWFloatColor* self, double ir, double ig, double ib, double ia)
+	internal unsafe static CSWFloatColor* CSWFloatColorInit(CSWFloatColor* self, double ir, double ig, double ib, double ia)
 	{
 		*(float*)self = (float)ir;
 		*(float*)((nint)self + 4) = (float)ig;
@@ -188,35 +188,35 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static void fay(ModelDisplayProperties* self, ModelDisplayOption value)
+	internal unsafe static void DisplayPropertiesSetOption(ModelDisplayProperties* self, ModelDisplayOption value)
 	{
 		*(sbyte*)((nint)self + 42) = (sbyte)value;
-		// mhz is called after the option byte is written, so the code behind it reads the new
+		// DisplayPropertiesChanged is called after the option byte is written, so the code behind it reads the new
 		// value.
-		mhz(self);
+		DisplayPropertiesChanged(self);
 	}
 
-	internal unsafe static void faz(ModelDisplayProperties* self, ModelDisplayMode value)
+	internal unsafe static void DisplayPropertiesSetMode(ModelDisplayProperties* self, ModelDisplayMode value)
 	{
 		*(sbyte*)((nint)self + 41) = (sbyte)value;
-		mhz(self);
+		DisplayPropertiesChanged(self);
 	}
 
-	internal unsafe static ccObjectType fbm(ccObject* self)
+	internal unsafe static ccObjectType ObjectGetType(ccObject* self)
 	{
 		return default(ccObjectType);
 	}
 
-	internal unsafe static ccObject* fbo(ccObject* self, ccObject* other)
+	internal unsafe static ccObject* ObjectAssign(ccObject* self, ccObject* other)
 	{
 		*(int*)((nint)self + 4) = *(int*)((nint)other + 4);
 		return self;
 	}
 
-	internal unsafe static void* fbp(ccObject* self, uint flags)
+	internal unsafe static void* ObjectDelete(ccObject* self, uint flags)
 	{
-		mgt(self);
-		// Bit 0 of flags controls whether the 8-byte block is also freed after mgt. Without it the
+		ObjectFree(self);
+		// Bit 0 of flags controls whether the 8-byte block is also freed after ObjectFree. Without it the
 		// object is only torn down in place.
 		if ((flags & 1u) != 0u)
 		{
@@ -225,12 +225,12 @@ internal partial class Module1
 		return (void*)self;
 	}
 
-	internal unsafe static double fbr(csRealNum* self)
+	internal unsafe static double RealNumValue(csRealNum* self)
 	{
 		return *(double*)self;
 	}
 
-	internal unsafe static double fbs(csRealNum* self)
+	internal unsafe static double RealNumValueConst(csRealNum* self)
 	{
 		return *(double*)self;
 	}
@@ -241,14 +241,14 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool fbw(csRealNum* self, csRealNum* v2)
+	internal unsafe static bool RealNumNotEquals(csRealNum* self, csRealNum* v2)
 	{
-		// This returns the negation of mhu.
-		return (byte)(!mhu(self, v2) ? 1u : 0u) != 0;
+		// This returns the negation of RealNumEquals.
+		return (byte)(!RealNumEquals(self, v2) ? 1u : 0u) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool fbx(csRealNum* self, double tol)
+	internal unsafe static bool RealNumIsZero(csRealNum* self, double tol)
 	{
 		double value = *(double*)self;
 		double magnitude;
@@ -258,7 +258,7 @@ internal partial class Module1
 		return magnitude <= tol;
 	}
 
-	internal unsafe static csRealNum* moc(csRealNum* self, csRealNum* other)
+	internal unsafe static csRealNum* RealNumAssign(csRealNum* self, csRealNum* other)
 	{
 		*(double*)self = *(double*)other;
 		*(double*)((nint)self + 8) = *(double*)((nint)other + 8);
@@ -266,13 +266,13 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool fca(csValenceList* self, csValenceList* rhs)
+	internal unsafe static bool ValenceListEquals(csValenceList* self, csValenceList* rhs)
 	{
 		// Two lists are equal only when their entries and the int at offset 12 both match.
-		return ikf((lk*)self, (lk*)rhs) && *(int*)((nint)self + 12) == *(int*)((nint)rhs + 12);
+		return IntVectorEquals((lk*)self, (lk*)rhs) && *(int*)((nint)self + 12) == *(int*)((nint)rhs + 12);
 	}
 
-	internal unsafe static int fcc(csValenceList* self)
+	internal unsafe static int ValenceListCount(csValenceList* self)
 	{
 		// The count is the byte span of the list shifted right by 2, so each entry is 4 bytes
 		// wide.
@@ -284,14 +284,14 @@ internal partial class Module1
 		return *(int*)((nint)self + 12);
 	}
 
-	internal unsafe static void fci(csValenceList* self)
+	internal unsafe static void ValenceListFree(csValenceList* self)
 	{
-		gek((lk*)self);
+		IntVectorFree((lk*)self);
 	}
 
-	internal unsafe static csValenceList* fcj(csValenceList* self, csValenceList* other)
+	internal unsafe static csValenceList* ValenceListAssign(csValenceList* self, csValenceList* other)
 	{
-		ftl((lk*)self, (lk*)other);
+		IntVectorAssign((lk*)self, (lk*)other);
 		*(int*)((nint)self + 12) = *(int*)((nint)other + 12);
 		return self;
 	}
@@ -302,15 +302,15 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool fcs(csElement* self, csElement* B_elm)
+	internal unsafe static bool ElementNotEquals(csElement* self, csElement* other)
 	{
-		// This returns the negation of mgx.
-		return (byte)(!mgx(self, B_elm) ? 1u : 0u) != 0;
+		// This returns the negation of ElementEquals.
+		return (byte)(!ElementEquals(self, other) ? 1u : 0u) != 0;
 	}
 
-	internal unsafe static void fct(csElement* self, csIsotope* i)
+	internal unsafe static void ElementAddIsotope(csElement* self, csIsotope* i)
 	{
-		frd((ll*)((nint)self + 24), i);
+		IsotopeVectorPushBack((ll*)((nint)self + 24), i);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -320,7 +320,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool fcv(csElement* self)
+	internal unsafe static bool ElementIsModified(csElement* self)
 	{
 		// The byte at offset 0 is the modified flag that the setters raise.
 		return *(byte*)self != 0;
@@ -331,12 +331,12 @@ internal partial class Module1
 		return (csRealNum*)((nint)self + 8);
 	}
 
-	internal unsafe static ll* fcy(csElement* self)
+	internal unsafe static ll* ElementIsotopes(csElement* self)
 	{
 		return (ll*)((nint)self + 24);
 	}
 
-	internal unsafe static ElementNumber fcz(csElement* self)
+	internal unsafe static ElementNumber ElementAtomicNumber(csElement* self)
 	{
 		return (ElementNumber)(*(int*)((nint)self + 36));
 	}
@@ -346,7 +346,7 @@ internal partial class Module1
 		return *(short*)((nint)self + 40);
 	}
 
-	internal unsafe static dp* fdb(csElement* self)
+	internal unsafe static dp* ElementSymbol(csElement* self)
 	{
 		return (dp*)((nint)self + 44);
 	}
@@ -356,7 +356,7 @@ internal partial class Module1
 		return (short)(*(int*)((nint)self + 80));
 	}
 
-	internal unsafe static dp* fde(csElement* self)
+	internal unsafe static dp* ElementName(csElement* self)
 	{
 		return (dp*)((nint)self + 84);
 	}
@@ -366,12 +366,12 @@ internal partial class Module1
 		return (csRealNum*)((nint)self + 112);
 	}
 
-	internal unsafe static csRealNum* fdg(csElement* self)
+	internal unsafe static csRealNum* ElementMeltingPoint(csElement* self)
 	{
 		return (csRealNum*)((nint)self + 128);
 	}
 
-	internal unsafe static csRealNum* fdh(csElement* self)
+	internal unsafe static csRealNum* ElementBoilingPoint(csElement* self)
 	{
 		return (csRealNum*)((nint)self + 144);
 	}
@@ -391,12 +391,12 @@ internal partial class Module1
 		return *(int*)((nint)self + 192);
 	}
 
-	internal unsafe static int fdl(csElement* self)
+	internal unsafe static int ElementGroup(csElement* self)
 	{
 		return *(int*)((nint)self + 196);
 	}
 
-	internal unsafe static int fdm(csElement* self)
+	internal unsafe static int ElementPeriod(csElement* self)
 	{
 		return *(int*)((nint)self + 200);
 	}
@@ -406,24 +406,24 @@ internal partial class Module1
 		return (dp*)((nint)self + 204);
 	}
 
-	internal unsafe static void fdp(csElement* self, dp* sym)
+	internal unsafe static void ElementSetSymbol(csElement* self, dp* sym)
 	{
 		dp* asym;
 		asym = (dp*)((nint)self + 44);
 		// Only a real change to the symbol sets the dirty byte at offset 0. Assigning the same
 		// symbol leaves the element unmodified.
-		if (!jfq(sym, asym))
+		if (!StringEquals(sym, asym))
 		{
 			*(sbyte*)self = 1;
 			fvi(asym, sym);
 		}
 	}
 
-	internal unsafe static void fdr(csElement* self, dp* name)
+	internal unsafe static void ElementSetName(csElement* self, dp* name)
 	{
 		dp* name2;
 		name2 = (dp*)((nint)self + 84);
-		if (!jfq(name2, name))
+		if (!StringEquals(name2, name))
 		{
 			*(sbyte*)self = 1;
 			fvi(name2, name);
@@ -441,7 +441,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void fdy(csElement* self, int group)
+	internal unsafe static void ElementSetGroup(csElement* self, int group)
 	{
 		if (group != *(int*)((nint)self + 196))
 		{
@@ -450,7 +450,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void fdz(csElement* self, int period)
+	internal unsafe static void ElementSetPeriod(csElement* self, int period)
 	{
 		if (period != *(int*)((nint)self + 200))
 		{
@@ -463,14 +463,14 @@ internal partial class Module1
 	{
 		dp* disc2;
 		disc2 = (dp*)((nint)self + 204);
-		if (!jfq(disc, disc2))
+		if (!StringEquals(disc, disc2))
 		{
 			*(sbyte*)self = 1;
 			fvi(disc2, disc);
 		}
 	}
 
-	internal unsafe static cs_ElementState feb(csElement* self, float degreesCelsius)
+	internal unsafe static cs_ElementState ElementState(csElement* self, float degreesCelsius)
 	{
 		// The order matters here. The boiling point has to be tested first, or every temperature
 		// above melting would report Liquid.
@@ -486,13 +486,13 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool feg(csPeriodicTable* self, csPeriodicTable* B_ptab)
+	internal unsafe static bool PeriodicTableNotEquals(csPeriodicTable* self, csPeriodicTable* other)
 	{
-		// This returns the negation of mhb.
-		return (byte)(!mhb(self, B_ptab) ? 1u : 0u) != 0;
+		// This returns the negation of PeriodicTableEquals.
+		return (byte)(!PeriodicTableEquals(self, other) ? 1u : 0u) != 0;
 	}
 
-	internal unsafe static int fei(csPeriodicTable* self)
+	internal unsafe static int PeriodicTableCount(csPeriodicTable* self)
 	{
 		// Each element slot is 256 bytes, so the count is the byte span of the slot array shifted
 		// right by 8, minus one. Slot 0 is never a valid element. Example: a 104-slot array spans
@@ -500,7 +500,7 @@ internal partial class Module1
 		return (*(int*)((nint)self + 4 + 4) - *(int*)((nint)self + 4) >> 8) - 1;
 	}
 
-	internal unsafe static csElement* fej(csPeriodicTable* self, int elmNo)
+	internal unsafe static csElement* PeriodicTableElement(csPeriodicTable* self, int elmNo)
 	{
 		bool inRange;
 		// Valid numbers run from 1 to the element count. Zero, negatives or numbers past the end
@@ -513,7 +513,7 @@ internal partial class Module1
 		return (csElement*)result;
 	}
 
-	internal unsafe static csElement* moi(csPeriodicTable* self, int elmNo)
+	internal unsafe static csElement* PeriodicTableElementConst(csPeriodicTable* self, int elmNo)
 	{
 		bool inRange;
 		inRange = elmNo > 0 && elmNo <= (*(int*)((nint)self + 4 + 4) - *(int*)((nint)self + 4) >> 8) - 1;
@@ -523,7 +523,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fen(int e)
+	internal static bool IsMetal(int e)
 	{
 		// Below 11, only 3 and 4 qualify. Then 11 through 13 and the ranges 19–32, 37–51 and 55–84
 		// qualify, and every number from 87 up does too.
@@ -545,14 +545,14 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool feo(int e)
+	internal static bool IsTransitionMetal(int e)
 	{
 		// The ranges are 21–30, 39–48, 57–80 and 89–118.
 		return (uint)(e - 21) <= 9u || (uint)(e - 39) <= 9u || (uint)(e - 57) <= 23u || (uint)(e - 89) <= 29u;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fep(int e)
+	internal static bool IsSBlockOrTransitionMetal(int e)
 	{
 		switch (e)
 		{
@@ -566,29 +566,29 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool feq(int e)
+	internal static bool IsMainGroup(int e)
 	{
-		// This is true for 1 through 103 except the numbers feo accepts, so e = 0 and any e above
+		// This is true for 1 through 103 except the numbers IsTransitionMetal accepts, so e = 0 and any e above
 		// 103 give false.
-		return (byte)(((uint)(e - 1) <= 102u && !feo(e)) ? 1u : 0u) != 0;
+		return (byte)(((uint)(e - 1) <= 102u && !IsTransitionMetal(e)) ? 1u : 0u) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fer(int e)
+	internal static bool IsLanthanide(int e)
 	{
 		// The range is 57 through 71.
 		return (byte)(((uint)(e - 57) <= 14u) ? 1u : 0u) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fes(int e)
+	internal static bool IsActinide(int e)
 	{
 		// The range is 89 through 103.
 		return (byte)(((uint)(e - 89) <= 14u) ? 1u : 0u) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fet(int e)
+	internal static bool IsAlkaliMetal(int e)
 	{
 		switch (e)
 		{
@@ -605,7 +605,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool feu(int e)
+	internal static bool IsAlkalineEarthMetal(int e)
 	{
 		// The accepted numbers are 4, 12, 20, 38, 56 and 88, each being the offset plus 4.
 		return (byte)((uint)(e - 4) switch
@@ -621,7 +621,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fev(int e)
+	internal static bool IsBoronGroup(int e)
 	{
 		// The accepted numbers are 5, 13, 31, 49 and 81.
 		return (byte)((e - 5) switch
@@ -636,7 +636,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool few(int e)
+	internal static bool IsGroup13(int e)
 	{
 		switch (e)
 		{
@@ -652,7 +652,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fex(int e)
+	internal static bool IsCarbonGroup(int e)
 	{
 		switch (e)
 		{
@@ -668,7 +668,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fey(int e)
+	internal static bool IsGroup14(int e)
 	{
 		switch (e)
 		{
@@ -684,7 +684,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fez(int e)
+	internal static bool IsNitrogenGroup(int e)
 	{
 		switch (e)
 		{
@@ -700,7 +700,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ffa(int e)
+	internal static bool IsPnictogen(int e)
 	{
 		switch (e)
 		{
@@ -716,7 +716,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ffb(int e)
+	internal static bool IsGroup15(int e)
 	{
 		switch (e)
 		{
@@ -732,7 +732,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ffc(int e)
+	internal static bool IsOxygenGroup(int e)
 	{
 		switch (e)
 		{
@@ -748,7 +748,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ffd(int e)
+	internal static bool IsChalcogen(int e)
 	{
 		switch (e)
 		{
@@ -764,7 +764,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ffe(int e)
+	internal static bool IsHeavyChalcogen(int e)
 	{
 		switch (e)
 		{
@@ -779,7 +779,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fff(int e)
+	internal static bool IsHalogen(int e)
 	{
 		// All accepted numbers are odd, so an even e is rejected before the switch.
 		if ((e & 1) == 0)
@@ -800,7 +800,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ffg(int e)
+	internal static bool IsNobleGas(int e)
 	{
 		// All accepted numbers are even, so an odd e is rejected before the switch.
 		if ((e & 1) != 0)
@@ -826,7 +826,7 @@ internal partial class Module1
 	/// and -1 above 124.
 	/// Zero and negative numbers give 0.
 	/// </summary>
-	internal static int ffh(int e)
+	internal static int PeriodRow(int e)
 	{
 		if (e <= 2)
 		{
@@ -899,22 +899,22 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool ffl(csPeriodicTable* self)
+	internal unsafe static bool PeriodicTableIsModified(csPeriodicTable* self)
 	{
 		return *(byte*)((nint)self + 36) != 0;
 	}
 
-	internal unsafe static void ffm(csPeriodicTable* self, [MarshalAs(UnmanagedType.U1)] bool mod)
+	internal unsafe static void PeriodicTableSetModified(csPeriodicTable* self, [MarshalAs(UnmanagedType.U1)] bool mod)
 	{
 		*(bool*)((nint)self + 36) = mod;
 	}
 
-	internal unsafe static cs_ElementState ffn(csPeriodicTable* self, int e, float degreesCelsius)
+	internal unsafe static cs_ElementState PeriodicTableElementState(csPeriodicTable* self, int e, float degreesCelsius)
 	{
 		csElement* ptr;
-		// moi returns null for an out-of-range element number, and the reads below do not check
-		// for it. Callers must keep e in range, as checked by ffo.
-		ptr = moi(self, e);
+		// PeriodicTableElementConst returns null for an out-of-range element number, and the reads below do not check
+		// for it. Callers must keep e in range, as checked by PeriodicTableHasElement.
+		ptr = PeriodicTableElementConst(self, e);
 		cs_ElementState result;
 		// The boiling point at offset 144 is tested before the melting point at offset 128.
 		// Anything above boiling is Gas, anything above melting is Liquid, and everything else is
@@ -924,17 +924,17 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool ffo(csPeriodicTable* self, int elmNo)
+	internal unsafe static bool PeriodicTableHasElement(csPeriodicTable* self, int elmNo)
 	{
 		return elmNo > 0 && elmNo <= (*(int*)((nint)self + 4 + 4) - *(int*)((nint)self + 4) >> 8) - 1;
 	}
 
-	internal unsafe static void* ffp(csPeriodicTable* self, uint flags)
+	internal unsafe static void* PeriodicTableDelete(csPeriodicTable* self, uint flags)
 	{
-		fee(self);
+		PeriodicTableFree(self);
 		if ((flags & 1u) != 0u)
 		{
-			// Bit 0 decides whether the 40-byte table block is freed after fee has run.
+			// Bit 0 decides whether the 40-byte table block is freed after PeriodicTableFree has run.
 			delete((void*)self, 40u);
 		}
 		return (void*)self;
@@ -944,62 +944,62 @@ internal partial class Module1
 	{
 	}
 
-	internal static ValType.Type ffu([MarshalAs(UnmanagedType.U1)] bool value)
+	internal static ValType.Type ValTypeOf([MarshalAs(UnmanagedType.U1)] bool value)
 	{
 		return ValType.Type.Type_Bool;
 	}
 
-	internal static ValType.Type ffu(sbyte value)
+	internal static ValType.Type ValTypeOf(sbyte value)
 	{
 		return ValType.Type.Type_Int8;
 	}
 
-	internal static ValType.Type ffu(short value)
+	internal static ValType.Type ValTypeOf(short value)
 	{
 		return ValType.Type.Type_Int16;
 	}
 
-	internal static ValType.Type ffu(int value)
+	internal static ValType.Type ValTypeOf(int value)
 	{
 		return ValType.Type.Type_Int32;
 	}
 
-	internal static ValType.Type ffu(long value)
+	internal static ValType.Type ValTypeOf(long value)
 	{
 		return ValType.Type.Type_Int64;
 	}
 
-	internal static ValType.Type ffu(byte value)
+	internal static ValType.Type ValTypeOf(byte value)
 	{
 		return ValType.Type.Type_UInt8;
 	}
 
-	internal static ValType.Type ffu(ushort value)
+	internal static ValType.Type ValTypeOf(ushort value)
 	{
 		return ValType.Type.Type_UInt16;
 	}
 
-	internal static ValType.Type ffu(uint value)
+	internal static ValType.Type ValTypeOf(uint value)
 	{
 		return ValType.Type.Type_UInt32;
 	}
 
-	internal static ValType.Type ffu(ulong value)
+	internal static ValType.Type ValTypeOf(ulong value)
 	{
 		return ValType.Type.Type_UInt64;
 	}
 
-	internal static ValType.Type ffu(float value)
+	internal static ValType.Type ValTypeOf(float value)
 	{
 		return ValType.Type.Type_Float;
 	}
 
-	internal static ValType.Type ffu(double value)
+	internal static ValType.Type ValTypeOf(double value)
 	{
 		return ValType.Type.Type_Double;
 	}
 
-	internal unsafe static ValType.Type ffu(dp* value)
+	internal unsafe static ValType.Type ValTypeOf(dp* value)
 	{
 		return ValType.Type.Type_StdString;
 	}
@@ -1030,7 +1030,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static int ffz(NameValueCollection* self, dp* name)
+	internal unsafe static int NameValueCollectionIndexOf(NameValueCollection* self, dp* name)
 	{
 		sl* ptr;
 		int index;
@@ -1048,7 +1048,7 @@ internal partial class Module1
 			{
 				// The name is compared at the start of each 28-byte entry. The first match wins,
 				// so with duplicate names the lowest index is returned.
-				if (jfq((dp*)(offset + *(int*)entries), name))
+				if (StringEquals((dp*)(offset + *(int*)entries), name))
 				{
 					return index;
 				}
@@ -1064,7 +1064,7 @@ internal partial class Module1
 		return -1;
 	}
 
-	internal unsafe static ColorByAtomProp* fgk(ColorByAtomProp* self, ColorByAtomProp* other)
+	internal unsafe static ColorByAtomProp* ColorByAtomPropAssign(ColorByAtomProp* self, ColorByAtomProp* other)
 	{
 		// Two string fields, at offsets 0 and 24, are copied first. Then the int at offset 48 and
 		// the two doubles that follow it are copied.
@@ -1079,7 +1079,7 @@ internal partial class Module1
 	/// <summary>
 	/// Frees a CDX attribute's data block.
 	/// </summary>
-	internal unsafe static void mkc(int block)
+	internal unsafe static void CDXFreeData(int block)
 	{
 		delete((void*)block, 0uL);
 	}
@@ -1087,40 +1087,40 @@ internal partial class Module1
 	/// <summary>
 	/// CDX data is little-endian: these read an INT16, UINT16, INT32 and UINT32 at the address.
 	/// </summary>
-	internal static short ijz(int data)
+	internal static short CDXReadInt16(int data)
 	{
-		return (short)ika(data);
+		return (short)CDXReadUInt16(data);
 	}
 
-	internal unsafe static ushort ika(int data)
+	internal unsafe static ushort CDXReadUInt16(int data)
 	{
 		return (ushort)(*(byte*)data | *(byte*)(data + 1) << 8);
 	}
 
-	internal static int ikb(int data)
+	internal static int CDXReadInt32(int data)
 	{
-		return (int)ikc(data);
+		return (int)CDXReadUInt32(data);
 	}
 
-	internal static uint ikc(int data)
+	internal static uint CDXReadUInt32(int data)
 	{
-		return ika(data) | (uint)ika(data + 2) << 16;
+		return CDXReadUInt16(data) | (uint)CDXReadUInt16(data + 2) << 16;
 	}
 
 	/// <summary>
 	/// Records the change: the modified byte sits at offset 40, before the mode (41) and option (42).
 	/// </summary>
-	internal unsafe static void mhz(ModelDisplayProperties* self)
+	internal unsafe static void DisplayPropertiesChanged(ModelDisplayProperties* self)
 	{
 		*(sbyte*)((nint)self + 40) = 1;
 	}
 
-	internal unsafe static void mgt(ccObject* self)
+	internal unsafe static void ObjectFree(ccObject* self)
 	{
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mhu(csRealNum* self, csRealNum* v2)
+	internal unsafe static bool RealNumEquals(csRealNum* self, csRealNum* v2)
 	{
 		return *(double*)self == *(double*)v2 && *(double*)((nint)self + 8) == *(double*)((nint)v2 + 8);
 	}
@@ -1131,14 +1131,14 @@ internal partial class Module1
 	/// compared.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mgx(csElement* self, csElement* B_elm)
+	internal unsafe static bool ElementEquals(csElement* self, csElement* other)
 	{
-		if (!mhu(fcw(self), fcw(B_elm)) || fcz(self) != fcz(B_elm) || fda(self) != fda(B_elm) || !jfq(fdb(self), fdb(B_elm)) || fdc(self) != fdc(B_elm) || !jfq(fde(self), fde(B_elm)) || !mhu(fdf(self), fdf(B_elm)) || !mhu(fdg(self), fdg(B_elm)) || !mhu(fdh(self), fdh(B_elm)) || !mhu(fdi(self), fdi(B_elm)) || !mhu(fdj(self), fdj(B_elm)) || fdk(self) != fdk(B_elm) || fdl(self) != fdl(B_elm) || fdm(self) != fdm(B_elm) || !jfq(fdn(self), fdn(B_elm)))
+		if (!RealNumEquals(fcw(self), fcw(other)) || ElementAtomicNumber(self) != ElementAtomicNumber(other) || fda(self) != fda(other) || !StringEquals(ElementSymbol(self), ElementSymbol(other)) || fdc(self) != fdc(other) || !StringEquals(ElementName(self), ElementName(other)) || !RealNumEquals(fdf(self), fdf(other)) || !RealNumEquals(ElementMeltingPoint(self), ElementMeltingPoint(other)) || !RealNumEquals(ElementBoilingPoint(self), ElementBoilingPoint(other)) || !RealNumEquals(fdi(self), fdi(other)) || !RealNumEquals(fdj(self), fdj(other)) || fdk(self) != fdk(other) || ElementGroup(self) != ElementGroup(other) || ElementPeriod(self) != ElementPeriod(other) || !StringEquals(fdn(self), fdn(other)))
 		{
 			return false;
 		}
-		ll* isotopes = fcy(self);
-		ll* others = fcy(B_elm);
+		ll* isotopes = ElementIsotopes(self);
+		ll* others = ElementIsotopes(other);
 		int span = *(int*)((nint)isotopes + 4) - *(int*)isotopes;
 		if (span != *(int*)((nint)others + 4) - *(int*)others)
 		{
@@ -1147,15 +1147,15 @@ internal partial class Module1
 		for (int offset = 0; offset < span; offset += 56)
 		{
 			nint isotope = *(int*)isotopes + offset;
-			nint other = *(int*)others + offset;
+			nint otherIsotope = *(int*)others + offset;
 			for (int i = 0; i < 32; i += 4)
 			{
-				if (*(int*)(isotope + i) != *(int*)(other + i))
+				if (*(int*)(isotope + i) != *(int*)(otherIsotope + i))
 				{
 					return false;
 				}
 			}
-			if (!jfq((dp*)(isotope + 32), (dp*)(other + 32)))
+			if (!StringEquals((dp*)(isotope + 32), (dp*)(otherIsotope + 32)))
 			{
 				return false;
 			}
@@ -1167,16 +1167,16 @@ internal partial class Module1
 	/// Two tables are equal when they hold as many elements and each pair is equal.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mhb(csPeriodicTable* self, csPeriodicTable* B_ptab)
+	internal unsafe static bool PeriodicTableEquals(csPeriodicTable* self, csPeriodicTable* other)
 	{
-		int count = fei(self);
-		if (count != fei(B_ptab))
+		int count = PeriodicTableCount(self);
+		if (count != PeriodicTableCount(other))
 		{
 			return false;
 		}
 		for (int elmNo = 1; elmNo <= count; elmNo++)
 		{
-			if (!mgx(fej(self, elmNo), fej(B_ptab, elmNo)))
+			if (!ElementEquals(PeriodicTableElement(self, elmNo), PeriodicTableElement(other, elmNo)))
 			{
 				return false;
 			}
@@ -1187,7 +1187,7 @@ internal partial class Module1
 	/// <summary>
 	/// The table's destructor: frees every slot's strings and isotope list, then the slot array.
 	/// </summary>
-	internal unsafe static void fee(csPeriodicTable* self)
+	internal unsafe static void PeriodicTableFree(csPeriodicTable* self)
 	{
 		nint slots = (nint)self + 4;
 		for (nint slot = *(int*)slots; slot < *(int*)(slots + 4); slot += 256)

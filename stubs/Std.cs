@@ -167,7 +167,7 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool jfq(std.ec* _Left, std.ec* _Right)
+    internal static unsafe bool StringEquals(std.ec* _Left, std.ec* _Right)
     {
         return cfw(_Left, _Right) == 0;
     }
@@ -258,43 +258,43 @@ internal unsafe partial class Module1
         exr((std.ec*)VectorOpen(_This, (int)_Where - *(int*)_This, 24u), _Val);
     }
 
-    internal static unsafe void gdu(std.ty* _This)
+    internal static unsafe void ColorVectorFree(std.ty* _This)
     {
         VectorFree(_This);
     }
 
-    internal static unsafe void fsw(std.ty* _This, std.ty* _Right)
+    internal static unsafe void ColorVectorAssign(std.ty* _This, std.ty* _Right)
     {
         VectorCopy(_This, _Right);
     }
 
-    internal static unsafe void fsu(std.ty* _This, std.ty* _Right)
+    internal static unsafe void ColorVectorCopy(std.ty* _This, std.ty* _Right)
     {
         VectorCopy(_This, _Right);
     }
 
-    internal static unsafe void moq(std.ty* _This, std.ty* _Right)
+    internal static unsafe void ColorVectorMoveAssign(std.ty* _This, std.ty* _Right)
     {
         VectorMove(_This, _Right);
     }
 
-    internal static unsafe void mop(std.ty* _This, std.ty* _Right)
+    internal static unsafe void ColorVectorMove(std.ty* _This, std.ty* _Right)
     {
         VectorMove(_This, _Right);
     }
 
-    internal static unsafe void gek(std.lk* _This)
+    internal static unsafe void IntVectorFree(std.lk* _This)
     {
         VectorFree(_This);
     }
 
-    internal static unsafe void ftl(std.lk* _This, std.lk* _Right)
+    internal static unsafe void IntVectorAssign(std.lk* _This, std.lk* _Right)
     {
         VectorCopy(_This, _Right);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ikf(std.lk* _Left, std.lk* _Right)
+    internal static unsafe bool IntVectorEquals(std.lk* _Left, std.lk* _Right)
     {
         int size = *(int*)((int)_Left + 4) - *(int*)_Left;
         if (size != *(int*)((int)_Right + 4) - *(int*)_Right)
@@ -314,7 +314,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Pushes a copy of a 56-byte csIsotope: 32 plain bytes, then its own copy of the string at +32.
     /// </summary>
-    internal static unsafe void frd(std.ll* _This, cs.csIsotope* _Val)
+    internal static unsafe void IsotopeVectorPushBack(std.ll* _This, cs.csIsotope* _Val)
     {
         byte* item = VectorOpen(_This, *(int*)((int)_This + 4) - *(int*)_This, 56u);
         Buffer.MemoryCopy(_Val, item, 32, 32);

@@ -13,11 +13,11 @@ public unsafe class ChemistryTests
     static readonly int[] Zeros = { 0, 0, 0 };
     static readonly Edit[] Edits =
     {
-        e => fdp(e, Str("C")),
-        e => fdr(e, Str("Carbon")),
+        e => ElementSetSymbol(e, Str("C")),
+        e => ElementSetName(e, Str("Carbon")),
         e => fdx(e, 77),
-        e => fdy(e, 14),
-        e => fdz(e, 2),
+        e => ElementSetGroup(e, 14),
+        e => ElementSetPeriod(e, 2),
         e => fea(e, Str("the basis of organic chemistry")),
     };
 
@@ -48,7 +48,7 @@ public unsafe class ChemistryTests
     static csElement* Element(csElement* e, int n)
     {
         foreach (Edit edit in Edits) edit(e);
-        fct(e, Isotope());
+        ElementAddIsotope(e, Isotope());
         *(double*)((byte*)e + 128) = 10 * n;
         *(double*)((byte*)e + 144) = 100 * n;
         return e;
@@ -69,11 +69,13 @@ public unsafe class ChemistryTests
     {
         System.Func<int, bool>[] families =
         {
-            fen, feo, fep, feq, fer, fes, fet,
-            feu, fev, few, fex, fey, fez, ffa,
-            ffb, ffc, ffd, ffe, fff, ffg, ffi,
+            IsMetal, IsTransitionMetal, IsSBlockOrTransitionMetal, IsMainGroup, IsLanthanide, IsActinide, IsAlkaliMetal,
+            IsAlkalineEarthMetal, IsBoronGroup, IsGroup13, IsCarbonGroup, IsGroup14, IsNitrogenGroup, IsPnictogen,
+            IsGroup15, IsOxygenGroup, IsChalcogen, IsHeavyChalcogen, IsHalogen, IsNobleGas, ffi,
         };
-        // One bit per family above, in groups: fen..feq, fer fes, fet feu, fev few, fex fey, fez..ffb, ffc..ffe, fff..ffi.
+        // One bit per family above, in groups: IsMetal..IsMainGroup, IsLanthanide IsActinide,
+        // IsAlkaliMetal IsAlkalineEarthMetal, IsBoronGroup IsGroup13, IsCarbonGroup IsGroup14,
+        // IsNitrogenGroup..IsGroup15, IsOxygenGroup..IsHeavyChalcogen, IsHalogen..ffi.
         string[] expected =
         {
             "6: 0001 00 00 00 11 000 000 001 row 1", "7: 0001 00 00 00 00 111 000 001 row 1",
@@ -87,7 +89,7 @@ public unsafe class ChemistryTests
         {
             int e = int.Parse(line.Split(':')[0]);
             string bits = new string(families.Select(f => f(e) ? '1' : '0').ToArray());
-            Assert.Equal(line.Replace(" ", ""), $"{e}:{bits}row{ffh(e)}");
+            Assert.Equal(line.Replace(" ", ""), $"{e}:{bits}row{PeriodRow(e)}");
         }
     }
 
@@ -96,35 +98,35 @@ public unsafe class ChemistryTests
     {
         int[] numbers = { -1, 0, 2, 3, 10, 11, 18, 19, 36, 37, 54, 55, 86, 87, 88, 124, 125 };
         int[] rows = { 0, 0, 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 6, -1 };
-        Assert.Equal(rows, numbers.Select(ffh).ToArray());
+        Assert.Equal(rows, numbers.Select(PeriodRow).ToArray());
     }
 
     [Fact]
     public void Periodic_table_counts_looks_up_compares_and_tears_down()
     {
         csPeriodicTable* a = Table(), b = Table();
-        Assert.Equal(2, fei(a));
-        Assert.Equal(Words(a, 4)[0] + 512, (int)fej(a, 2));
-        Assert.Equal((int)fej(a, 1), (int)moi(a, 1));
-        Assert.True(fej(a, 0) == null && fej(a, 3) == null && moi(a, 3) == null);
-        Assert.Equal(cs_ElementState.Gas, ffn(a, 1, 150f));
-        Assert.Equal(cs_ElementState.Liquid, ffn(a, 2, 150f));
-        Assert.Equal(cs_ElementState.Solid, ffn(a, 2, 20f));
-        Assert.Equal(cs_ElementState.Liquid, feb(fej(a, 1), 100f));
-        Assert.Equal(cs_ElementState.Gas, feb(fej(a, 1), 150f));
+        Assert.Equal(2, PeriodicTableCount(a));
+        Assert.Equal(Words(a, 4)[0] + 512, (int)PeriodicTableElement(a, 2));
+        Assert.Equal((int)PeriodicTableElement(a, 1), (int)PeriodicTableElementConst(a, 1));
+        Assert.True(PeriodicTableElement(a, 0) == null && PeriodicTableElement(a, 3) == null && PeriodicTableElementConst(a, 3) == null);
+        Assert.Equal(cs_ElementState.Gas, PeriodicTableElementState(a, 1, 150f));
+        Assert.Equal(cs_ElementState.Liquid, PeriodicTableElementState(a, 2, 150f));
+        Assert.Equal(cs_ElementState.Solid, PeriodicTableElementState(a, 2, 20f));
+        Assert.Equal(cs_ElementState.Liquid, ElementState(PeriodicTableElement(a, 1), 100f));
+        Assert.Equal(cs_ElementState.Gas, ElementState(PeriodicTableElement(a, 1), 150f));
 
-        Assert.False(feg(a, b));
-        fdx(fej(b, 2), 99);
-        Assert.True(feg(a, b));
+        Assert.False(PeriodicTableNotEquals(a, b));
+        fdx(PeriodicTableElement(b, 2), 99);
+        Assert.True(PeriodicTableNotEquals(a, b));
 
         // Slot array, description text, isotope list and isotope text.
-        byte* first = (byte*)fej(a, 1);
+        byte* first = (byte*)PeriodicTableElement(a, 1);
         int[] freed = { Words(a, 4)[0], *(int*)(first + 204), *(int*)(first + 24), *(int*)(*(int*)(first + 24) + 32) };
-        ffp(a, 0);
+        PeriodicTableDelete(a, 0);
         Assert.Equal(Zeros, Words(a, 4));
         foreach (int block in freed) Assert.Throws<KeyNotFoundException>(() => delete((void*)block, 0));
         delete(a, 40);
-        ffp(b, 1);
+        PeriodicTableDelete(b, 1);
         Assert.Throws<KeyNotFoundException>(() => delete(b, 40));
     }
 
@@ -136,28 +138,28 @@ public unsafe class ChemistryTests
         {
             *(byte*)e = 0;
             edit(e);
-            Assert.True(fcv(e));
+            Assert.True(ElementIsModified(e));
             *(byte*)e = 0;
             edit(e);
-            Assert.False(fcv(e));
+            Assert.False(ElementIsModified(e));
         }
 
         csIsotope* isotope = Isotope();
-        fct(e, isotope);
+        ElementAddIsotope(e, isotope);
         fvi(fcm(isotope), Str(Note.ToUpper()));
         StringFree(fcm(isotope));
-        int* list = (int*)fcy(e);
+        int* list = (int*)ElementIsotopes(e);
         Assert.Equal(56, list[1] - list[0]);
         Assert.Equal(12, *(int*)list[0]);
         Assert.Equal(Note, Text((std.ec*)(list[0] + 32)));
 
         csElement* twin = Element(Block<csElement>(256), 0);
-        Assert.False(fcs(e, twin));
-        fvi((std.ec*)(*(int*)fcy(twin) + 32), Str("carbon thirteen"));
-        Assert.True(fcs(e, twin));
-        fvi((std.ec*)(*(int*)fcy(twin) + 32), Str(Note));
-        fdz(twin, 3);
-        Assert.True(fcs(e, twin));
+        Assert.False(ElementNotEquals(e, twin));
+        fvi((std.ec*)(*(int*)ElementIsotopes(twin) + 32), Str("carbon thirteen"));
+        Assert.True(ElementNotEquals(e, twin));
+        fvi((std.ec*)(*(int*)ElementIsotopes(twin) + 32), Str(Note));
+        ElementSetPeriod(twin, 3);
+        Assert.True(ElementNotEquals(e, twin));
     }
 
     [Fact]
@@ -170,18 +172,18 @@ public unsafe class ChemistryTests
         data[0] = 0xFE;
         data[1] = data[2] = data[3] = 0xFF;
         var a = (CDXAttribute*)attribute;
-        ezu(a, (sbyte*)data, 4);
+        CDXAttributeSetData(a, (sbyte*)data, 4);
         Assert.Throws<KeyNotFoundException>(() => delete(old, 2));
-        Assert.Equal(((short)-2, (ushort)0xFFFE, -2, 0xFFFFFFFEu), (ezq(a), ezr(a), ezs(a), ezt(a)));
-        Assert.Equal((4u, (ushort)0x0421), (ezm(a), ezl(a)));
+        Assert.Equal(((short)-2, (ushort)0xFFFE, -2, 0xFFFFFFFEu), (CDXAttributeInt16(a), CDXAttributeUInt16(a), CDXAttributeInt32(a), CDXAttributeUInt32(a)));
+        Assert.Equal((4u, (ushort)0x0421), (CDXAttributeSize(a), CDXAttributeTag(a)));
     }
 
     [Fact]
     public void Color_table_is_copied_moved_and_destroyed()
     {
         int* source = Vector(12, 0xFF0000, 0x00FF00, 0x0000FF), a = Block<int>(12), b = Block<int>(12);
-        faj((CDXColorTable*)a, (CDXColorTable*)source);
-        fak((CDXColorTable*)b, (CDXColorTable*)source);
+        CDXColorTableAssign((CDXColorTable*)a, (CDXColorTable*)source);
+        CDXColorTableCopy((CDXColorTable*)b, (CDXColorTable*)source);
         foreach (int* copy in new[] { a, b })
         {
             Assert.NotEqual(source[0], copy[0]);
@@ -190,13 +192,13 @@ public unsafe class ChemistryTests
         }
 
         int[] storage = Words(source);
-        moa((CDXColorTable*)a, (CDXColorTable*)source);
+        CDXColorTableMoveAssign((CDXColorTable*)a, (CDXColorTable*)source);
         Assert.Equal(storage, Words(a));
         Assert.Equal(Zeros, Words(source));
-        mob((CDXColorTable*)b, (CDXColorTable*)a);
+        CDXColorTableMove((CDXColorTable*)b, (CDXColorTable*)a);
         Assert.Equal(storage, Words(b));
         Assert.Equal(Zeros, Words(a));
-        fai((CDXColorTable*)b);
+        CDXColorTableFree((CDXColorTable*)b);
         Assert.Equal(Zeros, Words(b));
         Assert.Throws<KeyNotFoundException>(() => delete((void*)storage[0], 0));
     }
@@ -207,27 +209,27 @@ public unsafe class ChemistryTests
         double* x = Block<double>(16), y = Block<double>(16);
         x[0] = y[0] = 1.5;
         x[1] = y[1] = -2;
-        Assert.False(fbw((csRealNum*)x, (csRealNum*)y));
+        Assert.False(RealNumNotEquals((csRealNum*)x, (csRealNum*)y));
         y[1] = -2.5;
-        Assert.True(fbw((csRealNum*)x, (csRealNum*)y));
+        Assert.True(RealNumNotEquals((csRealNum*)x, (csRealNum*)y));
         foreach (var (value, zero) in new[] { (-0.001, true), (0.02, false), (-0.02, false) })
         {
             x[0] = value;
-            Assert.Equal(zero, fbx((csRealNum*)x, 0.01));
+            Assert.Equal(zero, RealNumIsZero((csRealNum*)x, 0.01));
         }
 
         int* list = Vector(16, 2, 4), copy = Block<int>(16);
         list[3] = 1;
         csValenceList* l = (csValenceList*)list, c = (csValenceList*)copy;
-        fcj(c, l);
-        Assert.True(fca(c, l));
-        Assert.Equal(2, fcc(c));
+        ValenceListAssign(c, l);
+        Assert.True(ValenceListEquals(c, l));
+        Assert.Equal(2, ValenceListCount(c));
         copy[3] = 3;
-        Assert.False(fca(c, l));
+        Assert.False(ValenceListEquals(c, l));
         copy[3] = 1;
         ((int*)copy[0])[1] = 6;
-        Assert.False(fca(c, l));
-        fci(c);
+        Assert.False(ValenceListEquals(c, l));
+        ValenceListFree(c);
         Assert.Equal(Zeros, Words(copy));
     }
 
@@ -235,10 +237,10 @@ public unsafe class ChemistryTests
     public void Model_display_option_and_mode_record_the_change()
     {
         byte* m = Block<byte>(44);
-        fay((ModelDisplayProperties*)m, (ModelDisplayOption)3);
+        DisplayPropertiesSetOption((ModelDisplayProperties*)m, (ModelDisplayOption)3);
         Assert.Equal(new byte[] { 1, 0, 3 }, new[] { m[40], m[41], m[42] });
         m[40] = 0;
-        faz((ModelDisplayProperties*)m, (ModelDisplayMode)2);
+        DisplayPropertiesSetMode((ModelDisplayProperties*)m, (ModelDisplayMode)2);
         Assert.Equal(new byte[] { 1, 2, 3 }, new[] { m[40], m[41], m[42] });
     }
 
@@ -247,9 +249,9 @@ public unsafe class ChemistryTests
     {
         ValType.Type[] types =
         {
-            ffu(true), ffu((sbyte)1), ffu((short)1), ffu(1), ffu(1L),
-            ffu((byte)1), ffu((ushort)1), ffu(1u), ffu(1ul), ffu(1f),
-            ffu(1.0), ffu(Str("1")),
+            ValTypeOf(true), ValTypeOf((sbyte)1), ValTypeOf((short)1), ValTypeOf(1), ValTypeOf(1L),
+            ValTypeOf((byte)1), ValTypeOf((ushort)1), ValTypeOf(1u), ValTypeOf(1ul), ValTypeOf(1f),
+            ValTypeOf(1.0), ValTypeOf(Str("1")),
         };
         Assert.Equal(Enumerable.Range(0, 12).Select(i => (ValType.Type)i).ToArray(), types);
         Assert.Equal("001110111110", new string(types.Select(t => ffv(t) ? '1' : '0').ToArray()));
@@ -259,9 +261,9 @@ public unsafe class ChemistryTests
         for (int i = 0; i < 3; i++) fvi((std.ec*)(entries + i * 28), Str(entryNames[i]));
         *(int*)(names + 4) = (int)entries;
         *(int*)(names + 8) = *(int*)(names + 12) = (int)entries + 3 * 28;
-        int[] found = entryNames.Concat(new[] { "gamma" }).Select(n => ffz((NameValueCollection*)names, Str(n))).ToArray();
+        int[] found = entryNames.Concat(new[] { "gamma" }).Select(n => NameValueCollectionIndexOf((NameValueCollection*)names, Str(n))).ToArray();
         Assert.Equal(new[] { 0, 1, 1, -1 }, found);
-        Assert.Equal(-1, ffz((NameValueCollection*)Block<byte>(16), Str("alpha")));
+        Assert.Equal(-1, NameValueCollectionIndexOf((NameValueCollection*)Block<byte>(16), Str("alpha")));
 
         byte* from = Block<byte>(72), to = Block<byte>(72);
         fvi((std.ec*)from, Str("charge"));
@@ -269,12 +271,12 @@ public unsafe class ChemistryTests
         *(int*)(from + 48) = 7;
         *(double*)(from + 56) = -1.5;
         *(double*)(from + 64) = 2.5;
-        fgk((ColorByAtomProp*)to, (ColorByAtomProp*)from);
+        ColorByAtomPropAssign((ColorByAtomProp*)to, (ColorByAtomProp*)from);
         Assert.Equal(("charge", "a palette name over sixteen"), (Text((std.ec*)to), Text((std.ec*)(to + 24))));
         Assert.Equal((7, -1.5, 2.5), (*(int*)(to + 48), *(double*)(to + 56), *(double*)(to + 64)));
 
         ccObject* o = Block<ccObject>(8);
-        Assert.True(fbp(o, 0) == o && fbp(o, 1) == o);
+        Assert.True(ObjectDelete(o, 0) == o && ObjectDelete(o, 1) == o);
         Assert.Throws<KeyNotFoundException>(() => delete(o, 8));
     }
 }
