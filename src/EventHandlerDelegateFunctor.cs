@@ -4,14 +4,14 @@ using System.Runtime.InteropServices;
 
 internal class EventHandlerDelegateFunctor : IDisposable
 {
-    unsafe boost.ah* handler;
+    unsafe boost.function* handler;
 
     /// <summary>
     /// Copies the given callback into a new 40-byte block that this object owns.
     /// </summary>
-    public unsafe EventHandlerDelegateFunctor(boost.ah* func)
+    public unsafe EventHandlerDelegateFunctor(boost.function* func)
     {
-        handler = (boost.ah*)Module1.@new(40u);
+        handler = (boost.function*)Module1.@new(40u);
         Buffer.MemoryCopy(func, handler, 40, 40);
     }
 
@@ -32,10 +32,10 @@ internal class EventHandlerDelegateFunctor : IDisposable
 
     unsafe void FreeHandler()
     {
-        boost.ah* sh = handler;
+        boost.function* sh = handler;
         if (sh != null)
         {
-            Module1.anz((boost.bj*)sh);
+            Module1.FunctionClear((boost.function0*)sh);
             Module1.delete((void*)sh, 40ul);
             // Clearing the pointer makes a second call a no-op, so repeated Dispose calls never
             // free the native callback twice.
@@ -45,7 +45,7 @@ internal class EventHandlerDelegateFunctor : IDisposable
 
     unsafe void Handler(object A_0, EventArgs A_1)
     {
-        Module1.bat((boost.bj*)handler);
+        Module1.FunctionCall((boost.function0*)handler);
     }
 
     [HandleProcessCorruptedStateExceptions]

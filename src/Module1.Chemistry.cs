@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using std;
 using cs;
-using dp = std.ec;
 
 internal partial class Module1
 {
@@ -191,8 +190,8 @@ internal partial class Module1
 	internal unsafe static void DisplayPropertiesSetOption(ModelDisplayProperties* self, ModelDisplayOption value)
 	{
 		*(sbyte*)((nint)self + 42) = (sbyte)value;
-		// DisplayPropertiesChanged is called after the option byte is written, so the code behind it reads the new
-		// value.
+		// DisplayPropertiesChanged is called after the option byte is written, so the code behind it
+		// reads the new value.
 		DisplayPropertiesChanged(self);
 	}
 
@@ -296,9 +295,9 @@ internal partial class Module1
 		return self;
 	}
 
-	internal unsafe static dp* fcm(csIsotope* self)
+	internal unsafe static basic_string* fcm(csIsotope* self)
 	{
-		return (dp*)((nint)self + 32);
+		return (basic_string*)((nint)self + 32);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -346,9 +345,9 @@ internal partial class Module1
 		return *(short*)((nint)self + 40);
 	}
 
-	internal unsafe static dp* ElementSymbol(csElement* self)
+	internal unsafe static basic_string* ElementSymbol(csElement* self)
 	{
-		return (dp*)((nint)self + 44);
+		return (basic_string*)((nint)self + 44);
 	}
 
 	internal unsafe static short fdc(csElement* self)
@@ -356,9 +355,9 @@ internal partial class Module1
 		return (short)(*(int*)((nint)self + 80));
 	}
 
-	internal unsafe static dp* ElementName(csElement* self)
+	internal unsafe static basic_string* ElementName(csElement* self)
 	{
-		return (dp*)((nint)self + 84);
+		return (basic_string*)((nint)self + 84);
 	}
 
 	internal unsafe static csRealNum* fdf(csElement* self)
@@ -401,32 +400,32 @@ internal partial class Module1
 		return *(int*)((nint)self + 200);
 	}
 
-	internal unsafe static dp* fdn(csElement* self)
+	internal unsafe static basic_string* fdn(csElement* self)
 	{
-		return (dp*)((nint)self + 204);
+		return (basic_string*)((nint)self + 204);
 	}
 
-	internal unsafe static void ElementSetSymbol(csElement* self, dp* sym)
+	internal unsafe static void ElementSetSymbol(csElement* self, basic_string* sym)
 	{
-		dp* asym;
-		asym = (dp*)((nint)self + 44);
+		basic_string* asym;
+		asym = (basic_string*)((nint)self + 44);
 		// Only a real change to the symbol sets the dirty byte at offset 0. Assigning the same
 		// symbol leaves the element unmodified.
 		if (!StringEquals(sym, asym))
 		{
 			*(sbyte*)self = 1;
-			fvi(asym, sym);
+			StringAssign(asym, sym);
 		}
 	}
 
-	internal unsafe static void ElementSetName(csElement* self, dp* name)
+	internal unsafe static void ElementSetName(csElement* self, basic_string* name)
 	{
-		dp* name2;
-		name2 = (dp*)((nint)self + 84);
+		basic_string* name2;
+		name2 = (basic_string*)((nint)self + 84);
 		if (!StringEquals(name2, name))
 		{
 			*(sbyte*)self = 1;
-			fvi(name2, name);
+			StringAssign(name2, name);
 		}
 	}
 
@@ -459,14 +458,14 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void fea(csElement* self, dp* disc)
+	internal unsafe static void fea(csElement* self, basic_string* disc)
 	{
-		dp* disc2;
-		disc2 = (dp*)((nint)self + 204);
+		basic_string* disc2;
+		disc2 = (basic_string*)((nint)self + 204);
 		if (!StringEquals(disc, disc2))
 		{
 			*(sbyte*)self = 1;
-			fvi(disc2, disc);
+			StringAssign(disc2, disc);
 		}
 	}
 
@@ -568,8 +567,8 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsMainGroup(int e)
 	{
-		// This is true for 1 through 103 except the numbers IsTransitionMetal accepts, so e = 0 and any e above
-		// 103 give false.
+		// This is true for 1 through 103 except the numbers IsTransitionMetal accepts, so e = 0 and any e
+		// above 103 give false.
 		return (byte)(((uint)(e - 1) <= 102u && !IsTransitionMetal(e)) ? 1u : 0u) != 0;
 	}
 
@@ -912,8 +911,8 @@ internal partial class Module1
 	internal unsafe static cs_ElementState PeriodicTableElementState(csPeriodicTable* self, int e, float degreesCelsius)
 	{
 		csElement* ptr;
-		// PeriodicTableElementConst returns null for an out-of-range element number, and the reads below do not check
-		// for it. Callers must keep e in range, as checked by PeriodicTableHasElement.
+		// PeriodicTableElementConst returns null for an out-of-range element number, and the reads below
+		// do not check for it. Callers must keep e in range, as checked by PeriodicTableHasElement.
 		ptr = PeriodicTableElementConst(self, e);
 		cs_ElementState result;
 		// The boiling point at offset 144 is tested before the melting point at offset 128.
@@ -999,7 +998,7 @@ internal partial class Module1
 		return ValType.Type.Type_Double;
 	}
 
-	internal unsafe static ValType.Type ValTypeOf(dp* value)
+	internal unsafe static ValType.Type ValTypeOf(basic_string* value)
 	{
 		return ValType.Type.Type_StdString;
 	}
@@ -1030,7 +1029,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static int NameValueCollectionIndexOf(NameValueCollection* self, dp* name)
+	internal unsafe static int NameValueCollectionIndexOf(NameValueCollection* self, basic_string* name)
 	{
 		sl* ptr;
 		int index;
@@ -1048,7 +1047,7 @@ internal partial class Module1
 			{
 				// The name is compared at the start of each 28-byte entry. The first match wins,
 				// so with duplicate names the lowest index is returned.
-				if (StringEquals((dp*)(offset + *(int*)entries), name))
+				if (StringEquals((basic_string*)(offset + *(int*)entries), name))
 				{
 					return index;
 				}
@@ -1068,8 +1067,8 @@ internal partial class Module1
 	{
 		// Two string fields, at offsets 0 and 24, are copied first. Then the int at offset 48 and
 		// the two doubles that follow it are copied.
-		fvi((dp*)self, (dp*)other);
-		fvi((dp*)((nint)self + 24), (dp*)((nint)other + 24));
+		StringAssign((basic_string*)self, (basic_string*)other);
+		StringAssign((basic_string*)((nint)self + 24), (basic_string*)((nint)other + 24));
 		*(int*)((nint)self + 48) = *(int*)((nint)other + 48);
 		*(double*)((nint)self + 48 + 8) = *(double*)((nint)other + 48 + 8);
 		*(double*)((nint)self + 48 + 8 + 8) = *(double*)((nint)other + 48 + 8 + 8);
@@ -1155,7 +1154,7 @@ internal partial class Module1
 					return false;
 				}
 			}
-			if (!StringEquals((dp*)(isotope + 32), (dp*)(otherIsotope + 32)))
+			if (!StringEquals((basic_string*)(isotope + 32), (basic_string*)(otherIsotope + 32)))
 			{
 				return false;
 			}
@@ -1192,12 +1191,12 @@ internal partial class Module1
 		nint slots = (nint)self + 4;
 		for (nint slot = *(int*)slots; slot < *(int*)(slots + 4); slot += 256)
 		{
-			StringFree((dp*)(slot + 44));
-			StringFree((dp*)(slot + 84));
-			StringFree((dp*)(slot + 204));
+			StringFree((basic_string*)(slot + 44));
+			StringFree((basic_string*)(slot + 84));
+			StringFree((basic_string*)(slot + 204));
 			for (nint isotope = *(int*)(slot + 24); isotope < *(int*)(slot + 28); isotope += 56)
 			{
-				StringFree((dp*)(isotope + 32));
+				StringFree((basic_string*)(isotope + 32));
 			}
 			VectorFree((void*)(slot + 24));
 		}

@@ -12,7 +12,7 @@ internal unsafe partial class Module1
     /// medians spread an eighth apart; for 47 elements that is eighth 6, step 144 bytes and two
     /// steps 288 bytes.
     /// </summary>
-    internal static unsafe void ctw(std.ec* _First, std.ec* _Mid, std.ec* _Last, std.ih _Pred)
+    internal static unsafe void GuessMedian(std.basic_string* _First, std.basic_string* _Mid, std.basic_string* _Last, std.less _Pred)
     {
         int twoSteps;
         int step;
@@ -23,31 +23,31 @@ internal unsafe partial class Module1
             int eighth = count + 1 >> 3;
             twoSteps = (eighth << 1) * 24;
             step = eighth * 24;
-            cuz(_First, (std.ec*)((int)_First + step), (std.ec*)((int)_First + twoSteps), _Pred);
-            cuz((std.ec*)((int)_Mid - step), _Mid, (std.ec*)((int)_Mid + step), _Pred);
-            std.ec* _Mid3 = (std.ec*)((int)_Last - step);
-            cuz((std.ec*)((int)_Last - twoSteps), _Mid3, _Last, _Pred);
+            MedianOfThree(_First, (std.basic_string*)((int)_First + step), (std.basic_string*)((int)_First + twoSteps), _Pred);
+            MedianOfThree((std.basic_string*)((int)_Mid - step), _Mid, (std.basic_string*)((int)_Mid + step), _Pred);
+            std.basic_string* _Mid3 = (std.basic_string*)((int)_Last - step);
+            MedianOfThree((std.basic_string*)((int)_Last - twoSteps), _Mid3, _Last, _Pred);
             // This last call orders the three medians, so the median of the nine samples ends at
             // _Mid.
-            cuz((std.ec*)((int)_First + step), _Mid, _Mid3, _Pred);
+            MedianOfThree((std.basic_string*)((int)_First + step), _Mid, _Mid3, _Pred);
         }
         else
         {
-            cuz(_First, _Mid, _Last, _Pred);
+            MedianOfThree(_First, _Mid, _Last, _Pred);
         }
     }
 
     /// <summary>
-    /// The ordering is "less than" by cfw, which is the same comparison the heap routines below
-    /// use.
+    /// The ordering is "less than" by StringCompare, which is the same comparison the heap routines
+    /// below use.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ctx(std.ih* _This, std.ec* _Left, std.ec* _Right)
+    internal static unsafe bool StringLess(std.less* _This, std.basic_string* _Left, std.basic_string* _Right)
     {
-        return cfw(_Left, _Right) < 0;
+        return StringCompare(_Left, _Right) < 0;
     }
 
-    internal static unsafe std.jr* ctz(std.jr* _Pair, std.ec** _Val1, std.ec** _Val2)
+    internal static unsafe std.jr* PairInit(std.jr* _Pair, std.basic_string** _Val1, std.basic_string** _Val2)
     {
         *(int*)_Pair = *(int*)_Val1;
         *(int*)((int)_Pair + 4) = *(int*)_Val2;
@@ -55,10 +55,10 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Moves the hole down toward the bottom, always following the larger child. It then lets cvc
-    /// push _Val back up, but never above _Idx.
+    /// Moves the hole down toward the bottom, always following the larger child. It then lets
+    /// PushHeap push _Val back up, but never above _Idx.
     /// </summary>
-    internal static unsafe void cua(std.ec* _First, int _Hole, int _Bottom, std.ec* _Val, std.ih _Pred)
+    internal static unsafe void PopHeapHole(std.basic_string* _First, int _Hole, int _Bottom, std.basic_string* _Val, std.less _Pred)
     {
         int _Idx = _Hole;
         int child = _Hole;
@@ -73,11 +73,11 @@ internal unsafe partial class Module1
                 int offset = child * 24;
                 // Takes the left child when the right one orders before it, so the larger child
                 // fills the hole.
-                if (cfw((std.ec*)((int)_First + offset), (std.ec*)((int)_First + offset - 24)) < 0)
+                if (StringCompare((std.basic_string*)((int)_First + offset), (std.basic_string*)((int)_First + offset - 24)) < 0)
                 {
                     child = child - 1;
                 }
-                cct((std.ec*)((int)_First + _Hole * 24), (std.ec*)((int)_First + child * 24));
+                StringAssign((std.basic_string*)((int)_First + _Hole * 24), (std.basic_string*)((int)_First + child * 24));
                 _Hole = child;
             }
             while (child < maxNonLeaf);
@@ -86,34 +86,34 @@ internal unsafe partial class Module1
         // above skips it.
         if (child == maxNonLeaf && _Bottom % 2 == 0)
         {
-            cct((std.ec*)((int)_First + _Hole * 24), (std.ec*)((int)_First + _Bottom * 24 - 24));
+            StringAssign((std.basic_string*)((int)_First + _Hole * 24), (std.basic_string*)((int)_First + _Bottom * 24 - 24));
             _Hole = _Bottom - 1;
         }
-        cvc(_First, _Hole, _Idx, _Val, _Pred);
+        PushHeap(_First, _Hole, _Idx, _Val, _Pred);
     }
 
     /// <summary>
     /// Copies backward, so the destination may overlap the tail of the source. Returns the new
     /// start of the destination; an empty range returns _Dest unchanged.
     /// </summary>
-    internal static unsafe std.ec* cuc(std.ec* _First, std.ec* _Last, std.ec* _Dest)
+    internal static unsafe std.basic_string* CopyBackward(std.basic_string* _First, std.basic_string* _Last, std.basic_string* _Dest)
     {
-        std.ec* dest = _Dest;
-        std.ec* source = _Last;
+        std.basic_string* dest = _Dest;
+        std.basic_string* source = _Last;
         if (_First != _Last)
         {
             do
             {
-                source = (std.ec*)((int)source - 24);
-                dest = (std.ec*)((int)dest - 24);
-                cct(dest, source);
+                source = (std.basic_string*)((int)source - 24);
+                dest = (std.basic_string*)((int)dest - 24);
+                StringAssign(dest, source);
             }
             while (source != _First);
         }
         return dest;
     }
 
-    internal static unsafe std.jo* cud(std.jo* _This, std._Exact_args_t _Tag, int* _This_arg)
+    internal static unsafe std.jo* TupleInit(std.jo* _This, std._Exact_args_t _Tag, int* _This_arg)
     {
         *(int**)_This = _This_arg;
         return _This;
@@ -127,12 +127,12 @@ internal unsafe partial class Module1
     /// <summary>
     /// Moves the pointer by whole 24-byte elements; a negative _Off moves it back.
     /// </summary>
-    internal static unsafe void cuj(std.ec** _Where, int _Off, std.random_access_iterator_tag _Tag)
+    internal static unsafe void Advance(std.basic_string** _Where, int _Off, std.random_access_iterator_tag _Tag)
     {
         *(int*)_Where = *(int*)_Where + _Off * 24;
     }
 
-    internal static unsafe std.jp* cuk(std.jp* _This, std._Exact_args_t _Tag, ExtensionMenuMap.MapKey* _This_arg)
+    internal static unsafe std.jp* TupleInit(std.jp* _This, std._Exact_args_t _Tag, ExtensionMenuMap.MapKey* _This_arg)
     {
         *(ExtensionMenuMap.MapKey**)_This = _This_arg;
         return _This;
@@ -143,69 +143,69 @@ internal unsafe partial class Module1
         return _This;
     }
 
-    internal static unsafe std.ec* cup(std.ec* _This)
+    internal static unsafe std.basic_string* cup(std.basic_string* _This)
     {
         return _This;
     }
 
-    internal static unsafe void cuq(std.hs* _Alloc, std.ec* _Ptr, std.ec* _Val)
+    internal static unsafe void ConstructString(std.hs* _Alloc, std.basic_string* _Ptr, std.basic_string* _Val)
     {
-        exr(_Ptr, _Val);
+        StringInit(_Ptr, _Val);
     }
 
-    internal static unsafe std.gy* cut(std.gy* _This)
+    internal static unsafe std.gy* StringListMapInit(std.gy* _This)
     {
-        ctu((std.hj*)_This);
+        StringListTreeInit((std.hj*)_This);
         return _This;
     }
 
-    internal static unsafe uint cuu(std.gq* _This)
+    internal static unsafe uint MaxSize(std.gq* _This)
     {
         return 134217727u;
     }
 
-    internal static unsafe std.hb* cuv(std.hb* _This)
+    internal static unsafe std.hb* MenuMapInit(std.hb* _This)
     {
-        ctv((std.hk*)_This);
+        MenuTreeInit((std.hk*)_This);
         return _This;
     }
 
-    internal static unsafe uint cuw(std.gr* _This)
+    internal static unsafe uint MaxSize(std.gr* _This)
     {
         return 89478485u;
     }
 
-    internal static unsafe uint cux(std.he* _Alloc)
+    internal static unsafe uint MaxSize(std.he* _Alloc)
     {
         return 134217727u;
     }
 
-    internal static unsafe std.he* eyp(std.gs* _This)
+    internal static unsafe std.he* GetAllocator(std.gs* _This)
     {
         return (std.he*)_This;
     }
 
-    internal static unsafe uint cuy(std.hh* _Alloc)
+    internal static unsafe uint MaxSize(std.hh* _Alloc)
     {
         return 89478485u;
     }
 
-    internal static unsafe std.hh* eyq(std.gu* _This)
+    internal static unsafe std.hh* GetAllocator(std.gu* _This)
     {
         return (std.hh*)_This;
     }
 
-    internal static unsafe std.he* eyr(std.hd* _This)
+    internal static unsafe std.he* GetAllocator(std.hd* _This)
     {
         return (std.he*)_This;
     }
 
-    internal static unsafe std.hh* eys(std.hg* _This)
+    internal static unsafe std.hh* GetAllocator(std.hg* _This)
     {
         return (std.hh*)_This;
     }
 
-    internal static unsafe std.ec** cvb(std.ec** _This)
+    internal static unsafe std.basic_string** cvb(std.basic_string** _This)
     {
         return _This;
     }
@@ -214,7 +214,7 @@ internal unsafe partial class Module1
     /// Pushes _Val up from _Hole. It stops at _Top, or at a parent that does not order before _Val,
     /// so the largest element stays on top.
     /// </summary>
-    internal static unsafe void cvc(std.ec* _First, int _Hole, int _Top, std.ec* _Val, std.ih _Pred)
+    internal static unsafe void PushHeap(std.basic_string* _First, int _Hole, int _Top, std.basic_string* _Val, std.less _Pred)
     {
         // This is the parent index, (hole - 1) / 2. Hole 5 gives 2, hole 6 also gives 2.
         int parent = _Hole - 1 >> 1;
@@ -222,46 +222,46 @@ internal unsafe partial class Module1
         {
             do
             {
-                std.ec* parentItem = (std.ec*)((int)_First + parent * 24);
-                if (cfw(parentItem, _Val) >= 0)
+                std.basic_string* parentItem = (std.basic_string*)((int)_First + parent * 24);
+                if (StringCompare(parentItem, _Val) >= 0)
                 {
                     break;
                 }
-                cct((std.ec*)((int)_First + _Hole * 24), parentItem);
+                StringAssign((std.basic_string*)((int)_First + _Hole * 24), parentItem);
                 _Hole = parent;
                 parent = parent - 1 >> 1;
             }
             while (_Top < _Hole);
         }
-        cct((std.ec*)((int)_First + _Hole * 24), _Val);
+        StringAssign((std.basic_string*)((int)_First + _Hole * 24), _Val);
     }
 
     /// <summary>
     /// Moves the top element to _Dest, then refills the heap from index 0 with _Val. The element
     /// count is the byte distance divided by 24.
     /// </summary>
-    internal static unsafe void cvd(std.ec* _First, std.ec* _Last, std.ec* _Dest, std.ec* _Val, std.ih _Pred)
+    internal static unsafe void PopHeap(std.basic_string* _First, std.basic_string* _Last, std.basic_string* _Dest, std.basic_string* _Val, std.less _Pred)
     {
-        cct(_Dest, _First);
-        cua(_First, 0, (int)(((long)_Last - (long)_First) / 24L), _Val, _Pred);
+        StringAssign(_Dest, _First);
+        PopHeapHole(_First, 0, (int)(((long)_Last - (long)_First) / 24L), _Val, _Pred);
     }
 
-    internal static unsafe std.ec* cve(std.ec* _First, std.ec* _Last, std.ec* _Dest, std._General_ptr_iterator_tag _Tag)
+    internal static unsafe std.basic_string* CopyBackward(std.basic_string* _First, std.basic_string* _Last, std.basic_string* _Dest, std._General_ptr_iterator_tag _Tag)
     {
         if (_First != _Last)
         {
             do
             {
-                _Last = (std.ec*)((int)_Last - 24);
-                _Dest = (std.ec*)((int)_Dest - 24);
-                cct(_Dest, _Last);
+                _Last = (std.basic_string*)((int)_Last - 24);
+                _Dest = (std.basic_string*)((int)_Dest - 24);
+                StringAssign(_Dest, _Last);
             }
             while (_Last != _First);
         }
         return _Dest;
     }
 
-    internal static unsafe std.js* cvf(std.js* _This, int* _Arg)
+    internal static unsafe std.js* TupleValInit(std.js* _This, int* _Arg)
     {
         *(int**)_This = _Arg;
         return _This;
@@ -271,7 +271,7 @@ internal unsafe partial class Module1
     /// The key comes from the tuple, and the value is an empty vector: its first, last and end
     /// pointers are all zero.
     /// </summary>
-    internal static unsafe std.hl* cvg(std.hl* _This, std.piecewise_construct_t _Tag, std.jo* _Val1, std.gk* _Val2)
+    internal static unsafe std.hl* PairInit(std.hl* _This, std.piecewise_construct_t _Tag, std.jo* _Val1, std.gk* _Val2)
     {
         *(int*)_This = **(int**)_Val1;
         std.hp* items = (std.hp*)(void*)((int)_This + 4);
@@ -286,7 +286,7 @@ internal unsafe partial class Module1
         return _Node;
     }
 
-    internal static unsafe std.jt* cvj(std.jt* _This, ExtensionMenuMap.MapKey* _Arg)
+    internal static unsafe std.jt* TupleValInit(std.jt* _This, ExtensionMenuMap.MapKey* _Arg)
     {
         *(ExtensionMenuMap.MapKey**)_This = _Arg;
         return _This;
@@ -297,7 +297,7 @@ internal unsafe partial class Module1
         return _Node;
     }
 
-    internal static unsafe std.hl* cvo(std.hl* _This, std.jo* _Val1, std.gk* _Val2, std.gf _Indices1, std.ge _Indices2)
+    internal static unsafe std.hl* PairInit(std.hl* _This, std.jo* _Val1, std.gk* _Val2, std.gf _Indices1, std.ge _Indices2)
     {
         *(int*)_This = **(int**)_Val1;
         std.hp* items = (std.hp*)(void*)((int)_This + 4);
@@ -307,7 +307,7 @@ internal unsafe partial class Module1
         return _This;
     }
 
-    internal static unsafe std.ec* cvp(std.ec* _This)
+    internal static unsafe std.basic_string* cvp(std.basic_string* _This)
     {
         return _This;
     }
@@ -321,7 +321,7 @@ internal unsafe partial class Module1
         return _This;
     }
 
-    internal static unsafe int* cvu(std.jo* _Tuple)
+    internal static unsafe int* TupleGet(std.jo* _Tuple)
     {
         return *(int**)_Tuple;
     }
@@ -331,7 +331,7 @@ internal unsafe partial class Module1
         return _This;
     }
 
-    internal static unsafe ExtensionMenuMap.MapKey* cvw(std.jp* _Tuple)
+    internal static unsafe ExtensionMenuMap.MapKey* TupleGet(std.jp* _Tuple)
     {
         return *(ExtensionMenuMap.MapKey**)_Tuple;
     }
@@ -351,13 +351,14 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// An offset equal to the current length is accepted; only a larger one reaches cwq.
+    /// An offset equal to the current length is accepted; only a larger one reaches
+    /// ThrowOutOfRange.
     /// </summary>
-    internal static unsafe void cwr(std.ed* _This, uint _Off)
+    internal static unsafe void StringCheckOffset(std.ed* _This, uint _Off)
     {
         if (*(uint*)((int)_This + 16) < _Off)
         {
-            cwq();
+            ThrowOutOfRange();
         }
     }
 
@@ -365,27 +366,27 @@ internal unsafe partial class Module1
     /// Strings use inline storage while the capacity at +20 is below 16. At 16 or more, the first
     /// word points to the text. The length is at +16.
     /// </summary>
-    internal static unsafe std.ec* cwu(std.ec* _This, std.ec* _Right)
+    internal static unsafe std.basic_string* StringAppend(std.basic_string* _This, std.basic_string* _Right)
     {
         sbyte* text = (sbyte*)_Right;
         if (16u <= *(uint*)((int)_Right + 20))
         {
             text = *(sbyte**)_Right;
         }
-        return cwu(_This, text, *(uint*)((int)_Right + 16));
+        return StringAppend(_This, text, *(uint*)((int)_Right + 16));
     }
 
-    internal static unsafe std.ec* cwv(std.ec* _This, std.ec* _Right)
+    internal static unsafe std.basic_string* StringAddAssign(std.basic_string* _This, std.basic_string* _Right)
     {
-        return cwu(_This, _Right);
+        return StringAppend(_This, _Right);
     }
 
-    internal static unsafe uint cww(std.ec* _This)
+    internal static unsafe uint StringSize(std.basic_string* _This)
     {
         return *(uint*)((int)_This + 16);
     }
 
-    internal static unsafe int cxc(CGetNetFile* _This)
+    internal static unsafe int NetFileStatus(CGetNetFile* _This)
     {
         return *(int*)((int)_This + 140);
     }
@@ -393,26 +394,26 @@ internal unsafe partial class Module1
     /// <summary>
     /// The byte at +144 is the stop flag. The download thread checks it before every stage.
     /// </summary>
-    internal static unsafe void cxd(CGetNetFile* _This, [MarshalAs(UnmanagedType.U1)] bool signal)
+    internal static unsafe void NetFileSetStop(CGetNetFile* _This, [MarshalAs(UnmanagedType.U1)] bool signal)
     {
         *((byte*)_This + 144) = (byte)checked(unchecked((sbyte)(signal ? 1 : 0)));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cxe(CGetNetFile* _This)
+    internal static unsafe bool NetFileStopRequested(CGetNetFile* _This)
     {
         return 0 != *((byte*)_This + 144);
     }
 
     /// <summary>
     /// Sends WM_USER + 1 to the window at +72 and waits for the reply. The high word is hi and the
-    /// low word is lw, so hi 2 and lw 5 give 0x00020005. czp splits it the same way. A zero id or a
-    /// zero window sends nothing and returns 0.
+    /// low word is lw, so hi 2 and lw 5 give 0x00020005. NetFileDlgOnNotice splits it the same way.
+    /// A zero id or a zero window sends nothing and returns 0.
     /// </summary>
-    internal static unsafe int cxi(CGetNetFile* _This, ushort hi, ushort lw)
+    internal static unsafe int NetFileSendNotice(CGetNetFile* _This, ushort hi, ushort lw)
     {
         int result = 0;
-        uint id = cxq(_This);
+        uint id = NetFileMessageId(_This);
         if (id != 0)
         {
             uint window = *(uint*)((int)_This + 72);
@@ -425,11 +426,11 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Same message as cxi, but posted, so it returns at once with no result.
+    /// Same message as NetFileSendNotice, but posted, so it returns at once with no result.
     /// </summary>
-    internal static unsafe void cxj(CGetNetFile* _This, ushort hi, ushort lw)
+    internal static unsafe void NetFilePostNotice(CGetNetFile* _This, ushort hi, ushort lw)
     {
-        uint id = cxq(_This);
+        uint id = NetFileMessageId(_This);
         if (id != 0)
         {
             uint window = *(uint*)((int)_This + 72);
@@ -444,12 +445,12 @@ internal unsafe partial class Module1
     /// Deletes the local copy only when the status at +140 is nonzero and the path names an
     /// existing file that is not a directory.
     /// </summary>
-    internal static unsafe void cxn(CGetNetFile* _This)
+    internal static unsafe void NetFileDeleteFailedCopy(CGetNetFile* _This)
     {
         if (*(int*)((int)_This + 140) != 0)
         {
-            std.ec* localFile = (std.ec*)((int)_This + 76);
-            if (cxv(localFile))
+            std.basic_string* localFile = (std.basic_string*)((int)_This + 76);
+            if (IsFile(localFile))
             {
                 sbyte* text = (sbyte*)localFile;
                 if (16u <= *(uint*)((int)localFile + 20))
@@ -463,10 +464,10 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Returns false and changes nothing while the state at +116 is 0. Otherwise it sets the status
-    /// to 4, runs cxo, and returns true.
+    /// to 4, runs NetFileEnd, and returns true.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cxp(CGetNetFile* _This)
+    internal static unsafe bool NetFileStop(CGetNetFile* _This)
     {
         int state = *(int*)((int)_This + 116);
         if (state != 0)
@@ -477,7 +478,7 @@ internal unsafe partial class Module1
                 *((byte*)_This + 144) = 1;
             }
             *(int*)((int)_This + 140) = 4;
-            cxo(_This, true);
+            NetFileEnd(_This, true);
             return true;
         }
         return false;
@@ -488,7 +489,7 @@ internal unsafe partial class Module1
     /// empty subs matches as soon as one '&lt;' exists. slen is not read.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cxt(CGetNetFile* _This, sbyte* s, uint slen, sbyte* subs)
+    internal static unsafe bool ContainsTag(CGetNetFile* _This, sbyte* s, uint slen, sbyte* subs)
     {
         sbyte* end = subs;
         if (*subs != 0)
@@ -500,7 +501,7 @@ internal unsafe partial class Module1
             while (*end != 0);
         }
         uint length = (uint)((int)end - (int)subs);
-        sbyte* tag = eyz(s, 60);
+        sbyte* tag = strchrConst(s, 60);
         // Lookup returns null once no '<' remains. Null is below s, so the comparison ends the
         // loop.
         if ((uint)tag >= (uint)s)
@@ -511,7 +512,7 @@ internal unsafe partial class Module1
                 {
                     return true;
                 }
-                tag = eyz((sbyte*)((int)tag + 1), 60);
+                tag = strchrConst((sbyte*)((int)tag + 1), 60);
             }
             while ((uint)tag >= (uint)s);
         }
@@ -523,7 +524,7 @@ internal unsafe partial class Module1
     /// rejected without touching the file system.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cxu(std.ec* path)
+    internal static unsafe bool IsDirectory(std.basic_string* path)
     {
         int result;
         if (*(uint*)((int)path + 16) != 0)
@@ -553,10 +554,10 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Same checks as cxu, but true only for an existing entry without the directory bit.
+    /// Same checks as IsDirectory, but true only for an existing entry without the directory bit.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cxv(std.ec* file)
+    internal static unsafe bool IsFile(std.basic_string* file)
     {
         int result;
         if (*(uint*)((int)file + 16) != 0)
@@ -585,30 +586,30 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Thread entry. Each stage runs only while the stop flag is clear, so a stop request skips all
-    /// remaining stages, including the delete in cxn.
+    /// remaining stages, including the delete in NetFileDeleteFailedCopy.
     /// </summary>
     internal static unsafe uint ProcDownloadNetFile(void* pParam)
     {
         CGetNetFile* download = (CGetNetFile*)pParam;
         if (*((byte*)download + 144) == 0)
         {
-            cxk(download);
+            NetFileOpenSource(download);
         }
         if (*((byte*)download + 144) == 0)
         {
-            cxl(download);
+            NetFileCopyToLocal(download);
         }
         if (*((byte*)download + 144) == 0)
         {
-            cxm(download);
+            NetFileCheckCopy(download);
         }
         if (*((byte*)download + 144) == 0)
         {
-            cxn(download);
+            NetFileDeleteFailedCopy(download);
         }
         if (*((byte*)download + 144) == 0)
         {
-            cxo(download, true);
+            NetFileEnd(download, true);
         }
         *((byte*)download + 144) = 0;
         return unchecked((uint)(*(int*)((int)pParam + 140)));
@@ -619,7 +620,7 @@ internal unsafe partial class Module1
     /// succeeds (returns 0). A null key returns false without writing.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cxy(HKEY__* pItemKey, std.ec* key, std.ec* value)
+    internal static unsafe bool RegSetString(HKEY__* pItemKey, std.basic_string* key, std.basic_string* value)
     {
         if (pItemKey != null)
         {
@@ -643,7 +644,7 @@ internal unsafe partial class Module1
         return false;
     }
 
-    internal static unsafe uint cxz(std.ec* _This, sbyte* _Ptr, uint _Off)
+    internal static unsafe uint StringFind(std.basic_string* _This, sbyte* _Ptr, uint _Off)
     {
         sbyte* end = _Ptr;
         if (*_Ptr != 0)
@@ -660,21 +661,21 @@ internal unsafe partial class Module1
         {
             text = *(sbyte**)_This;
         }
-        return cyc(text, *(uint*)((int)_This + 16), _Off, _Ptr, checked((uint)length));
+        return FindSubstring(text, *(uint*)((int)_This + 16), _Off, _Ptr, checked((uint)length));
     }
 
-    internal static unsafe uint cya(std.ec* _This)
+    internal static unsafe uint StringLength(std.basic_string* _This)
     {
         return *(uint*)((int)_This + 16);
     }
 
-    internal static unsafe std.ec* cwv(std.ec* _This, sbyte _Ch)
+    internal static unsafe std.basic_string* StringAddAssign(std.basic_string* _This, sbyte _Ch)
     {
-        cyn(_This, _Ch);
+        StringPushBack(_This, _Ch);
         return _This;
     }
 
-    internal static unsafe std.ec* cwv(std.ec* _This, sbyte* _Ptr)
+    internal static unsafe std.basic_string* StringAddAssign(std.basic_string* _This, sbyte* _Ptr)
     {
         sbyte* end = _Ptr;
         if (*_Ptr != 0)
@@ -685,14 +686,14 @@ internal unsafe partial class Module1
             }
             while (*end != 0);
         }
-        return cwu(_This, _Ptr, checked((uint)unchecked((int)end - (int)_Ptr)));
+        return StringAppend(_This, _Ptr, checked((uint)unchecked((int)end - (int)_Ptr)));
     }
 
     /// <summary>
     /// Returns the position of the first match at or after _Start_at, or uint.MaxValue. An empty
     /// needle returns _Start_at when that lies within the haystack.
     /// </summary>
-    internal static unsafe uint cyc(sbyte* _Haystack, uint _Hay_size, uint _Start_at, sbyte* _Needle, uint _Needle_size)
+    internal static unsafe uint FindSubstring(sbyte* _Haystack, uint _Hay_size, uint _Start_at, sbyte* _Needle, uint _Needle_size)
     {
         // Rejects a needle longer than the haystack, and a start past the last possible match,
         // before any reading.
@@ -754,7 +755,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Returns null when _Count is 0 or the character is absent from the first _Count bytes.
     /// </summary>
-    internal static unsafe sbyte* cyh(sbyte* _First, uint _Count, sbyte* _Ch)
+    internal static unsafe sbyte* FindChar(sbyte* _First, uint _Count, sbyte* _Ch)
     {
         uint remaining = _Count;
         sbyte* scan = _First;
@@ -781,7 +782,7 @@ internal unsafe partial class Module1
         return _This;
     }
 
-    internal static unsafe std.ec* cwu(std.ec* _This, sbyte* _Ptr)
+    internal static unsafe std.basic_string* StringAppend(std.basic_string* _This, sbyte* _Ptr)
     {
         sbyte* end = _Ptr;
         if (*_Ptr != 0)
@@ -792,7 +793,7 @@ internal unsafe partial class Module1
             }
             while (*end != 0);
         }
-        return cwu(_This, _Ptr, checked((uint)unchecked((int)end - (int)_Ptr)));
+        return StringAppend(_This, _Ptr, checked((uint)unchecked((int)end - (int)_Ptr)));
     }
 
     internal static unsafe uint GetEnvironmentVariable(sbyte* lpName, sbyte* lpBuffer, uint nSize)
@@ -803,7 +804,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// There is no bounds check, so _Off must not exceed the length.
     /// </summary>
-    internal static unsafe sbyte* cyo(std.ec* _This, uint _Off)
+    internal static unsafe sbyte* StringAt(std.basic_string* _This, uint _Off)
     {
         sbyte* text = (sbyte*)_This;
         if (16u <= *(uint*)((int)_This + 20))
@@ -815,21 +816,21 @@ internal unsafe partial class Module1
 
     internal static unsafe sbyte* strchr(sbyte* _String, int _Ch)
     {
-        return eyz(_String, _Ch);
+        return strchrConst(_String, _Ch);
     }
 
     /// <summary>
     /// Returns whole seconds, rounded half away from zero. 5.787e-6 days is half a second, so 1.5
     /// days gives 129600.
     /// </summary>
-    internal static unsafe double cyp(ATL.COleDateTimeSpan* _This)
+    internal static unsafe double DateSpanTotalSeconds(ATL.COleDateTimeSpan* _This)
     {
         double span = *(double*)_This;
         double rounding = ((span >= 0.0) ? 5.787037037037037E-06 : (-5.787037037037037E-06));
         return unchecked((long)((span + rounding) * 86400.0));
     }
 
-    internal static unsafe ATL.COleDateTime* cyq(ATL.COleDateTime* _This, double dtSrc)
+    internal static unsafe ATL.COleDateTime* OleDateInit(ATL.COleDateTime* _This, double dtSrc)
     {
         *(double*)_This = dtSrc;
         *(int*)((int)_This + 8) = 0;
@@ -841,7 +842,7 @@ internal unsafe partial class Module1
     /// value gives -1.25 -&gt; floor -2 -&gt; -2.75. Values above minus half a second pass through
     /// unchanged.
     /// </summary>
-    internal static double cyr(double dtSrc)
+    internal static double OleDateToLinear(double dtSrc)
     {
         if (dtSrc > -5.787037037037037E-06)
         {
@@ -852,9 +853,9 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// This is the inverse of cyr: -2.75 -&gt; ceil -2 -&gt; -1.25.
+    /// This is the inverse of OleDateToLinear: -2.75 -&gt; ceil -2 -&gt; -1.25.
     /// </summary>
-    internal static double cys(double date)
+    internal static double LinearToOleDate(double date)
     {
         if (date > -5.787037037037037E-06)
         {
@@ -864,23 +865,23 @@ internal unsafe partial class Module1
         return whole - (date - whole);
     }
 
-    internal static unsafe double cyt(ATL.COleDateTimeSpan* _This)
+    internal static unsafe double DateSpanValue(ATL.COleDateTimeSpan* _This)
     {
         return *(double*)_This;
     }
 
-    internal static unsafe ATL.CTime* cyv(ATL.CTime* _This, long time)
+    internal static unsafe ATL.CTime* CTimeInit(ATL.CTime* _This, long time)
     {
         *(long*)_This = time;
         return _This;
     }
 
-    internal static unsafe int cyz(ATL.COleDateTime* _This, _SYSTEMTIME* systimeSrc)
+    internal static unsafe int OleDateSetSystemTime(ATL.COleDateTime* _This, _SYSTEMTIME* systimeSrc)
     {
-        return cyy(systimeSrc, (double*)_This);
+        return SystemTimeToOleDate(systimeSrc, (double*)_This);
     }
 
-    internal static unsafe double czc(ATL.COleDateTime* _This)
+    internal static unsafe double OleDateValue(ATL.COleDateTime* _This)
     {
         return *(double*)_This;
     }
@@ -889,7 +890,7 @@ internal unsafe partial class Module1
     /// Spans beyond ±3615897 days set the status at +8 to 1, meaning invalid. A span inside the
     /// range leaves the status unchanged.
     /// </summary>
-    internal static unsafe void czd(ATL.COleDateTimeSpan* _This)
+    internal static unsafe void DateSpanCheckRange(ATL.COleDateTimeSpan* _This)
     {
         double span = *(double*)_This;
         if (span < -3615897.0 || span > 3615897.0)
@@ -902,7 +903,7 @@ internal unsafe partial class Module1
     /// Resets the status to 0 before the range test, so an in-range value clears an earlier invalid
     /// mark.
     /// </summary>
-    internal static unsafe ATL.COleDateTimeSpan* cze(ATL.COleDateTimeSpan* _This, double dblSpanSrc)
+    internal static unsafe ATL.COleDateTimeSpan* DateSpanInit(ATL.COleDateTimeSpan* _This, double dblSpanSrc)
     {
         *(double*)_This = dblSpanSrc;
         *(int*)((int)_This + 8) = 0;
@@ -913,7 +914,7 @@ internal unsafe partial class Module1
         return _This;
     }
 
-    internal static unsafe sbyte* eyy(std.ec* _This, uint _Off)
+    internal static unsafe sbyte* StringAtConst(std.basic_string* _This, uint _Off)
     {
         sbyte* text = (sbyte*)_This;
         if (16u <= *(uint*)((int)_This + 20))
@@ -924,18 +925,18 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool czf(std.ec* _This)
+    internal static unsafe bool StringEmpty(std.basic_string* _This)
     {
         return (byte)((0 == *(int*)((int)_This + 16)) ? 1u : 0u) != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool czg(ATL.ei* str1, sbyte* psz2)
+    internal static unsafe bool CStringEquals(ATL.CStringT* str1, sbyte* psz2)
     {
-        return (byte)((0 == esr(str1, psz2)) ? 1u : 0u) != 0;
+        return (byte)((0 == CStringCompare(str1, psz2)) ? 1u : 0u) != 0;
     }
 
-    internal static unsafe std.ec* cct(std.ec* _This, sbyte* _Ptr)
+    internal static unsafe std.basic_string* StringAssign(std.basic_string* _This, sbyte* _Ptr)
     {
         sbyte* end = _Ptr;
         if (*_Ptr != 0)
@@ -946,7 +947,7 @@ internal unsafe partial class Module1
             }
             while (*end != 0);
         }
-        return bux(_This, _Ptr, checked((uint)unchecked((int)end - (int)_Ptr)));
+        return StringAssign(_This, _Ptr, checked((uint)unchecked((int)end - (int)_Ptr)));
     }
 
     internal static unsafe void czh(CObject* _This)
@@ -958,22 +959,22 @@ internal unsafe partial class Module1
         return _This;
     }
 
-    internal static unsafe void czm(CGetNetFileDlg* _This, CDataExchange* pDX)
+    internal static unsafe void NetFileDlgDataExchange(CGetNetFileDlg* _This, CDataExchange* pDX)
     {
         DDX_Control(pDX, 2005, (CWnd*)((int)_This + 176));
-        DDX_Text(pDX, 2013, (ATL.ei*)((int)_This + 472));
+        DDX_Text(pDX, 2013, (ATL.CStringT*)((int)_This + 472));
     }
 
-    internal static unsafe AFX_MSGMAP* czn(CGetNetFileDlg* _This)
+    internal static unsafe AFX_MSGMAP* NetFileDlgMessageMap(CGetNetFileDlg* _This)
     {
-        return czo();
+        return NetFileDlgThisMessageMap();
     }
 
     /// <summary>
     /// Routes by wParam to the handler whose id is stored at +328, +332 or +336. lParam carries the
-    /// hi/lw pair packed by cxi. A zero or unknown id returns 0.
+    /// hi/lw pair packed by NetFileSendNotice. A zero or unknown id returns 0.
     /// </summary>
-    internal static unsafe int czp(CGetNetFileDlg* _This, uint w, int l)
+    internal static unsafe int NetFileDlgOnNotice(CGetNetFileDlg* _This, uint w, int l)
     {
         int result = 0;
         if (w != 0)
@@ -982,15 +983,15 @@ internal unsafe partial class Module1
             ushort low = (ushort)l;
             if ((int)w == *(int*)((int)_This + 328))
             {
-                result = czq(_This, n, low);
+                result = NetFileDlgOnFirstDownload(_This, n, low);
             }
             else if ((int)w == *(int*)((int)_This + 332))
             {
-                result = czr(_This, n, low);
+                result = NetFileDlgOnSecondDownload(_This, n, low);
             }
             else if ((int)w == *(int*)((int)_This + 336))
             {
-                result = czs(_This, n, low);
+                result = NetFileDlgOnThirdDownload(_This, n, low);
             }
         }
         return result;
@@ -998,15 +999,15 @@ internal unsafe partial class Module1
 
     internal static unsafe void daj(CGetNetFileDlg* _This)
     {
-        daf(_This);
+        NetFileDlgUpdateCombos(_This);
     }
 
-    internal static unsafe void dak(CGetNetFileDlg* _This, sbyte* s)
+    internal static unsafe void NetFileDlgSetStatus(CGetNetFileDlg* _This, sbyte* s)
     {
-        etp((CWnd*)_This, 2012, s);
+        SetDlgItemText((CWnd*)_This, 2012, s);
     }
 
-    internal static unsafe void dal(CGetNetFileDlg* _This)
+    internal static unsafe void NetFileDlgResetCombos(CGetNetFileDlg* _This)
     {
         std.ll* combos = (std.ll*)((int)_This + 304);
         // The count is the byte distance divided by 4, one pointer per combo box. The loop
@@ -1016,7 +1017,7 @@ internal unsafe partial class Module1
             uint index = 0u;
             do
             {
-                czw(_This, (int)index);
+                NetFileDlgResetCombo(_This, (int)index);
                 index = index + 1;
             }
             while (index < (uint)(*(int*)((int)combos + 4) - *(int*)combos >> 2));
@@ -1024,29 +1025,29 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// This is an unchecked index; _Pos must be below dan.
+    /// This is an unchecked index; _Pos must be below StaticVectorSize.
     /// </summary>
-    internal static unsafe CStatic** dam(std.lk* _This, uint _Pos)
+    internal static unsafe CStatic** StaticVectorAt(std.lk* _This, uint _Pos)
     {
         return (CStatic**)((int)(_Pos * 4u) + *(int*)_This);
     }
 
-    internal static unsafe uint dan(std.lk* _This)
+    internal static unsafe uint StaticVectorSize(std.lk* _This)
     {
         return (uint)(*(int*)((int)_This + 4) - *(int*)_This >> 2);
     }
 
-    internal static unsafe void dao(std.lk* _This, CStatic** _Val)
+    internal static unsafe void StaticVectorPushBack(std.lk* _This, CStatic** _Val)
     {
-        dap(_This, _Val);
+        StaticVectorEmplaceBack(_This, _Val);
     }
 
-    internal static unsafe void dar(std.lk* _This)
+    internal static unsafe void StaticVectorFree(std.lk* _This)
     {
-        dbm(_This);
+        StaticVectorTidy(_This);
     }
 
-    internal static unsafe std.lk* das(std.lk* _This)
+    internal static unsafe std.lk* StaticVectorInit(std.lk* _This)
     {
         *(int*)_This = 0;
         *(int*)((int)_This + 4) = 0;
@@ -1054,33 +1055,33 @@ internal unsafe partial class Module1
         return _This;
     }
 
-    internal static unsafe CComboBox** dat(std.ll* _This, uint _Pos)
+    internal static unsafe CComboBox** ComboVectorAt(std.ll* _This, uint _Pos)
     {
         return (CComboBox**)((int)(_Pos * 4u) + *(int*)_This);
     }
 
-    internal static unsafe uint dau(std.ll* _This)
+    internal static unsafe uint ComboVectorSize(std.ll* _This)
     {
         return (uint)(*(int*)((int)_This + 4) - *(int*)_This >> 2);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dav(std.ll* _This)
+    internal static unsafe bool ComboVectorEmpty(std.ll* _This)
     {
         return (byte)((*(int*)_This == *(int*)((int)_This + 4)) ? 1u : 0u) != 0;
     }
 
-    internal static unsafe void daw(std.ll* _This, CComboBox** _Val)
+    internal static unsafe void ComboVectorPushBack(std.ll* _This, CComboBox** _Val)
     {
-        dax(_This, _Val);
+        ComboVectorEmplaceBack(_This, _Val);
     }
 
-    internal static unsafe void daz(std.ll* _This)
+    internal static unsafe void ComboVectorFree(std.ll* _This)
     {
-        dbt(_This);
+        ComboVectorTidy(_This);
     }
 
-    internal static unsafe std.ll* dba(std.ll* _This)
+    internal static unsafe std.ll* ComboVectorInit(std.ll* _This)
     {
         *(int*)_This = 0;
         *(int*)((int)_This + 4) = 0;
@@ -1088,72 +1089,72 @@ internal unsafe partial class Module1
         return _This;
     }
 
-    internal static unsafe std.ec* dbb(std.hp* _This, uint _Pos)
+    internal static unsafe std.basic_string* StringVectorAt(std.hp* _This, uint _Pos)
     {
-        return (std.ec*)((int)(_Pos * 24u) + *(int*)_This);
+        return (std.basic_string*)((int)(_Pos * 24u) + *(int*)_This);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dbc(std.hp* _This)
+    internal static unsafe bool StringVectorEmpty(std.hp* _This)
     {
         return (byte)((*(int*)_This == *(int*)((int)_This + 4)) ? 1u : 0u) != 0;
     }
 
-    internal static unsafe void exv(std.hp* _This, std.ec* _Val)
+    internal static unsafe void StringVectorPushBack(std.hp* _This, std.basic_string* _Val)
     {
-        dbd(_This, _Val);
+        StringVectorEmplaceBack(_This, _Val);
     }
 
     /// <summary>
     /// Builds in place when space remains between last (+4) and end (+8), then advances last by 24.
-    /// A full vector goes through dcu.
+    /// A full vector goes through StringVectorEmplaceRealloc.
     /// </summary>
-    internal static unsafe void dbd(std.hp* _This, std.ec* _Val)
+    internal static unsafe void StringVectorEmplaceBack(std.hp* _This, std.basic_string* _Val)
     {
         uint last = *(uint*)((int)_This + 4);
         if (*(int*)((int)_This + 8) != (int)last)
         {
-            exr((std.ec*)last, _Val);
+            StringInit((std.basic_string*)last, _Val);
             *(int*)((int)_This + 4) = *(int*)((int)_This + 4) + 24;
         }
         else
         {
-            dcu(_This, (std.ec*)last, _Val);
+            StringVectorEmplaceRealloc(_This, (std.basic_string*)last, _Val);
         }
     }
 
     /// <summary>
     /// There is no capacity check; the caller must know space remains.
     /// </summary>
-    internal static unsafe void dbe(std.hp* _This, std.ec* _Val)
+    internal static unsafe void StringVectorEmplaceInPlace(std.hp* _This, std.basic_string* _Val)
     {
-        exr((std.ec*)(*(int*)((int)_This + 4)), _Val);
+        StringInit((std.basic_string*)(*(int*)((int)_This + 4)), _Val);
         *(int*)((int)_This + 4) = *(int*)((int)_This + 4) + 24;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dbf(ATL.ei* str1, sbyte* psz2)
+    internal static unsafe bool CStringNotEquals(ATL.CStringT* str1, sbyte* psz2)
     {
-        int result = ((esr(str1, psz2) != 0) ? 1 : 0);
+        int result = ((CStringCompare(str1, psz2) != 0) ? 1 : 0);
         return (byte)result != 0;
     }
 
-    internal static unsafe CStatic*** dbh(std.lm* _This)
+    internal static unsafe CStatic*** StaticVectorLast(std.lm* _This)
     {
         return (CStatic***)((int)_This + 4);
     }
 
-    internal static unsafe CStatic*** ezb(std.lm* _This)
+    internal static unsafe CStatic*** StaticVectorLastConst(std.lm* _This)
     {
         return (CStatic***)((int)_This + 4);
     }
 
-    internal static unsafe CStatic*** dbi(std.lm* _This)
+    internal static unsafe CStatic*** StaticVectorFirst(std.lm* _This)
     {
         return (CStatic***)_This;
     }
 
-    internal static unsafe CStatic*** ezc(std.lm* _This)
+    internal static unsafe CStatic*** StaticVectorFirstConst(std.lm* _This)
     {
         return (CStatic***)_This;
     }
@@ -1163,7 +1164,7 @@ internal unsafe partial class Module1
         return (std.ln*)_This;
     }
 
-    internal static unsafe std.lm* dbk(std.lm* _This)
+    internal static unsafe std.lm* StaticVectorValInit(std.lm* _This)
     {
         *(int*)_This = 0;
         *(int*)((int)_This + 4) = 0;
@@ -1171,7 +1172,7 @@ internal unsafe partial class Module1
         return _This;
     }
 
-    internal static unsafe void dbl(std.lk* _This, CStatic** _First, CStatic** _Last)
+    internal static unsafe void StaticVectorDestroyRange(std.lk* _This, CStatic** _First, CStatic** _Last)
     {
     }
 
@@ -1179,28 +1180,28 @@ internal unsafe partial class Module1
     /// True while unused capacity remains after the last element.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dbn(std.lk* _This)
+    internal static unsafe bool StaticVectorHasUnusedCapacity(std.lk* _This)
     {
         int result = ((*(int*)((int)_This + 8) != *(int*)((int)_This + 4)) ? 1 : 0);
         return (byte)result != 0;
     }
 
-    internal static unsafe CComboBox*** dbo(std.lo* _This)
+    internal static unsafe CComboBox*** ComboVectorLast(std.lo* _This)
     {
         return (CComboBox***)((int)_This + 4);
     }
 
-    internal static unsafe CComboBox*** eze(std.lo* _This)
+    internal static unsafe CComboBox*** ComboVectorLastConst(std.lo* _This)
     {
         return (CComboBox***)((int)_This + 4);
     }
 
-    internal static unsafe CComboBox*** dbp(std.lo* _This)
+    internal static unsafe CComboBox*** ComboVectorFirst(std.lo* _This)
     {
         return (CComboBox***)_This;
     }
 
-    internal static unsafe CComboBox*** ezf(std.lo* _This)
+    internal static unsafe CComboBox*** ComboVectorFirstConst(std.lo* _This)
     {
         return (CComboBox***)_This;
     }
@@ -1210,7 +1211,7 @@ internal unsafe partial class Module1
         return (std.lq*)_This;
     }
 
-    internal static unsafe std.lo* dbr(std.lo* _This)
+    internal static unsafe std.lo* ComboVectorValInit(std.lo* _This)
     {
         *(int*)_This = 0;
         *(int*)((int)_This + 4) = 0;
@@ -1222,7 +1223,7 @@ internal unsafe partial class Module1
 
     static AFX_MSGMAP* getNetFileDlgMessageMap;
 
-    internal static unsafe uint cxq(CGetNetFile* _This)
+    internal static unsafe uint NetFileMessageId(CGetNetFile* _This)
     {
         return *(uint*)((int)_This + 68);
     }
@@ -1245,7 +1246,7 @@ internal unsafe partial class Module1
     /// Opens the source URL (the string at +4) with .NET's web client; status 1 when it cannot. A
     /// source left open by a stopped run is closed first.
     /// </summary>
-    internal static unsafe void cxk(CGetNetFile* _This)
+    internal static unsafe void NetFileOpenSource(CGetNetFile* _This)
     {
         lock (netFileSources)
         {
@@ -1257,7 +1258,7 @@ internal unsafe partial class Module1
         }
         try
         {
-            Stream source = new WebClient().OpenRead(Marshal.PtrToStringAnsi((IntPtr)StringText((std.ec*)((int)_This + 4))));
+            Stream source = new WebClient().OpenRead(Marshal.PtrToStringAnsi((IntPtr)StringText((std.basic_string*)((int)_This + 4))));
             lock (netFileSources)
             {
                 netFileSources[(int)_This] = source;
@@ -1272,7 +1273,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Copies the opened source to the local path at +76; status 2 when that fails.
     /// </summary>
-    internal static unsafe void cxl(CGetNetFile* _This)
+    internal static unsafe void NetFileCopyToLocal(CGetNetFile* _This)
     {
         Stream source;
         lock (netFileSources)
@@ -1287,7 +1288,7 @@ internal unsafe partial class Module1
         {
             try
             {
-                using (FileStream file = File.Create(Marshal.PtrToStringAnsi((IntPtr)StringText((std.ec*)((int)_This + 76)))))
+                using (FileStream file = File.Create(Marshal.PtrToStringAnsi((IntPtr)StringText((std.basic_string*)((int)_This + 76)))))
                 {
                     source.CopyTo(file);
                 }
@@ -1302,7 +1303,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Checks the copy: status 3 when its start holds an HTML page in place of the file.
     /// </summary>
-    internal static unsafe void cxm(CGetNetFile* _This)
+    internal static unsafe void NetFileCheckCopy(CGetNetFile* _This)
     {
         if (*(int*)((int)_This + 140) != 0)
         {
@@ -1310,14 +1311,14 @@ internal unsafe partial class Module1
         }
         byte[] head = new byte[4096];
         int length;
-        using (FileStream file = File.OpenRead(Marshal.PtrToStringAnsi((IntPtr)StringText((std.ec*)((int)_This + 76)))))
+        using (FileStream file = File.OpenRead(Marshal.PtrToStringAnsi((IntPtr)StringText((std.basic_string*)((int)_This + 76)))))
         {
             length = file.Read(head, 0, head.Length);
         }
         sbyte* text = (sbyte*)@new((uint)length + 1u);
         Marshal.Copy(head, 0, (IntPtr)text, length);
         sbyte* tag = ArenaText("<html");
-        if (cxt(_This, text, (uint)length, tag))
+        if (ContainsTag(_This, text, (uint)length, tag))
         {
             *(int*)((int)_This + 140) = 3;
         }
@@ -1326,19 +1327,19 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Ends the run: the state at +116 returns to 0 and, when notify is set, the status is posted to
-    /// the window in the low word.
+    /// Ends the run: the state at +116 returns to 0 and, when notify is set, the status is posted
+    /// to the window in the low word.
     /// </summary>
-    internal static unsafe void cxo(CGetNetFile* _This, [MarshalAs(UnmanagedType.U1)] bool notify)
+    internal static unsafe void NetFileEnd(CGetNetFile* _This, [MarshalAs(UnmanagedType.U1)] bool notify)
     {
         *(int*)((int)_This + 116) = 0;
         if (notify)
         {
-            cxj(_This, 0, (ushort)*(int*)((int)_This + 140));
+            NetFilePostNotice(_This, 0, (ushort)*(int*)((int)_This + 140));
         }
     }
 
-    internal static unsafe AFX_MSGMAP* czo()
+    internal static unsafe AFX_MSGMAP* NetFileDlgThisMessageMap()
     {
         if (getNetFileDlgMessageMap == null)
         {
@@ -1347,17 +1348,17 @@ internal unsafe partial class Module1
         return getNetFileDlgMessageMap;
     }
 
-    internal static unsafe int czq(CGetNetFileDlg* _This, ushort hi, ushort lw)
+    internal static unsafe int NetFileDlgOnFirstDownload(CGetNetFileDlg* _This, ushort hi, ushort lw)
     {
         return NetFileOutcome(_This, lw);
     }
 
-    internal static unsafe int czr(CGetNetFileDlg* _This, ushort hi, ushort lw)
+    internal static unsafe int NetFileDlgOnSecondDownload(CGetNetFileDlg* _This, ushort hi, ushort lw)
     {
         return NetFileOutcome(_This, lw);
     }
 
-    internal static unsafe int czs(CGetNetFileDlg* _This, ushort hi, ushort lw)
+    internal static unsafe int NetFileDlgOnThirdDownload(CGetNetFileDlg* _This, ushort hi, ushort lw)
     {
         return NetFileOutcome(_This, lw);
     }
@@ -1377,21 +1378,21 @@ internal unsafe partial class Module1
             _ => "Download failed.",
         };
         sbyte* text = ArenaText(outcome);
-        dak(_This, text);
+        NetFileDlgSetStatus(_This, text);
         delete(text, 0uL);
         return 1;
     }
 
-    internal static unsafe void daf(CGetNetFileDlg* _This)
+    internal static unsafe void NetFileDlgUpdateCombos(CGetNetFileDlg* _This)
     {
-        dal(_This);
+        NetFileDlgResetCombos(_This);
     }
 
     /// <summary>
     /// Selects the first entry of combo box index.
     /// </summary>
-    internal static unsafe void czw(CGetNetFileDlg* _This, int index)
+    internal static unsafe void NetFileDlgResetCombo(CGetNetFileDlg* _This, int index)
     {
-        SetCurSel((CComboBox*)*(int*)dat((std.ll*)((int)_This + 304), (uint)index), 0);
+        SetCurSel((CComboBox*)*(int*)ComboVectorAt((std.ll*)((int)_This + 304), (uint)index), 0);
     }
 }

@@ -1,10 +1,11 @@
-// Stand-in for ATL: the CString (ATL.ei, +0 the pointer to its NUL-ended arena text, 0 when empty),
-// its comparison with a C string, and SYSTEMTIME to OLE date. The date types are declarations only.
+// Stand-in for ATL: the CString (ATL.CStringT, +0 the pointer to its NUL-ended arena text, 0 when
+// empty), its comparison with a C string, and SYSTEMTIME to OLE date. The date types are
+// declarations only.
 using System;
 
 namespace ATL
 {
-    internal struct ei { }
+    internal struct CStringT { }
     internal struct COleDateTime { }
     internal struct COleDateTimeSpan { }
     internal struct CTime { }
@@ -12,7 +13,7 @@ namespace ATL
 
 internal unsafe partial class Module1
 {
-    internal static unsafe int esr(ATL.ei* str1, sbyte* psz2)
+    internal static unsafe int CStringCompare(ATL.CStringT* str1, sbyte* psz2)
     {
         sbyte empty = 0;
         sbyte* text = *(int*)str1 != 0 ? (sbyte*)*(int*)str1 : &empty;
@@ -25,7 +26,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Days since 1899-12-30, with the time as the fraction; 0 for a date that does not exist.
     /// </summary>
-    internal static unsafe int cyy(_SYSTEMTIME* systimeSrc, double* dtDest)
+    internal static unsafe int SystemTimeToOleDate(_SYSTEMTIME* systimeSrc, double* dtDest)
     {
         ushort* st = (ushort*)systimeSrc;
         try

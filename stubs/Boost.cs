@@ -1,26 +1,26 @@
 // Stand-in for boost::function: the 40-byte block keeps a native function pointer at +0, which the
-// host puts there with BindFunction; bat calls it and anz clears the block.
+// host puts there with BindFunction; FunctionCall calls it and FunctionClear clears the block.
 using System;
 
 namespace boost
 {
-    internal struct ah { }
-    internal struct bj { }
+    internal struct function { }
+    internal struct function0 { }
 }
 
 internal unsafe partial class Module1
 {
-    internal static void BindFunction(boost.ah* _This, IntPtr function)
+    internal static void BindFunction(boost.function* _This, IntPtr function)
     {
         *(IntPtr*)_This = function;
     }
 
-    internal static void bat(boost.bj* _This)
+    internal static void FunctionCall(boost.function0* _This)
     {
         ((delegate* unmanaged[Cdecl]<void>)*(IntPtr*)_This)();
     }
 
-    internal static void anz(boost.bj* _This)
+    internal static void FunctionClear(boost.function0* _This)
     {
         for (int offset = 0; offset < 40; offset += 4)
         {

@@ -19,7 +19,7 @@ internal unsafe partial class Module1
     static extern IntPtr mmap(IntPtr addr, UIntPtr length, int prot, int flags, int fd, IntPtr offset);
 
     [DllImport("libc", EntryPoint = "strchr")]
-    internal static extern sbyte* eyz(sbyte* _String, int _Ch);
+    internal static extern sbyte* strchrConst(sbyte* _String, int _Ch);
 
     [DllImport("libc", EntryPoint = "strncasecmp")]
     internal static extern int _strnicmp(sbyte* _Str1, sbyte* _Str2, uint _MaxCount);

@@ -24,7 +24,7 @@ internal unsafe partial class Module1
 
     internal static readonly Dictionary<int, int> comboSelections = new Dictionary<int, int>();
 
-    internal static void etp(CWnd* _This, int nID, sbyte* lpszString)
+    internal static void SetDlgItemText(CWnd* _This, int nID, sbyte* lpszString)
     {
         lock (dialogItemTexts)
         {
@@ -35,13 +35,13 @@ internal unsafe partial class Module1
     /// <summary>
     /// Moves text from the item to the CString when the save flag (+0) is set, else the other way.
     /// </summary>
-    internal static void DDX_Text(CDataExchange* pDX, int nIDC, ATL.ei* value)
+    internal static void DDX_Text(CDataExchange* pDX, int nIDC, ATL.CStringT* value)
     {
         CWnd* dialog = (CWnd*)*(int*)((int)pDX + 4);
         if (*(int*)pDX == 0)
         {
             sbyte empty = 0;
-            etp(dialog, nIDC, *(int*)value != 0 ? (sbyte*)*(int*)value : &empty);
+            SetDlgItemText(dialog, nIDC, *(int*)value != 0 ? (sbyte*)*(int*)value : &empty);
             return;
         }
         string text;

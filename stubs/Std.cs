@@ -1,12 +1,12 @@
-// Stand-in for the C++ standard library, with its 32-bit layouts: the string (std.ec), the vectors
-// (+0 first, +4 last, +8 end), the heap's median of three and a map's empty state, written from
-// what the parts call. Every other name here is a declaration only.
+// Stand-in for the C++ standard library, with its 32-bit layouts: the string (std.basic_string),
+// the vectors (+0 first, +4 last, +8 end), the heap's median of three and a map's empty state,
+// written from what the code calls. Every other name here is a declaration only.
 using System;
 using System.Runtime.InteropServices;
 
 namespace std
 {
-    internal struct ec { }
+    internal struct basic_string { }
     internal struct ed { }
     internal struct eb { }
     internal struct bf { }
@@ -32,7 +32,7 @@ namespace std
     internal struct hn { }
     internal struct hp { }
     internal struct hs { }
-    internal struct ih { }
+    internal struct less { }
     internal struct jo { }
     internal struct jp { }
     internal struct jr { }
@@ -60,7 +60,7 @@ namespace std
 
 internal unsafe partial class Module1
 {
-    internal static unsafe sbyte* StringText(std.ec* _This)
+    internal static unsafe sbyte* StringText(std.basic_string* _This)
     {
         return 16u <= *(uint*)((int)_This + 20) ? *(sbyte**)_This : (sbyte*)_This;
     }
@@ -70,7 +70,7 @@ internal unsafe partial class Module1
     /// a larger arena block when it no longer fits. The old block is freed only after the copy, so
     /// _Ptr may point into the string itself.
     /// </summary>
-    static unsafe std.ec* StringPut(std.ec* _This, uint _Keep, sbyte* _Ptr, uint _Count)
+    static unsafe std.basic_string* StringPut(std.basic_string* _This, uint _Keep, sbyte* _Ptr, uint _Count)
     {
         uint size = _Keep + _Count;
         uint capacity = *(uint*)((int)_This + 20);
@@ -102,7 +102,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// The string's destructor: frees heap text and leaves an empty inline string.
     /// </summary>
-    internal static unsafe void StringFree(std.ec* _This)
+    internal static unsafe void StringFree(std.basic_string* _This)
     {
         uint capacity = *(uint*)((int)_This + 20);
         if (16u <= capacity)
@@ -114,30 +114,30 @@ internal unsafe partial class Module1
         *(uint*)((int)_This + 20) = 15u;
     }
 
-    internal static unsafe void exr(std.ec* _This, std.ec* _Right)
+    internal static unsafe void StringInit(std.basic_string* _This, std.basic_string* _Right)
     {
         *(sbyte*)_This = 0;
         *(uint*)((int)_This + 16) = 0u;
         *(uint*)((int)_This + 20) = 15u;
-        cct(_This, _Right);
+        StringAssign(_This, _Right);
     }
 
-    internal static unsafe std.ec* cct(std.ec* _This, std.ec* _Right)
+    internal static unsafe std.basic_string* StringAssign(std.basic_string* _This, std.basic_string* _Right)
     {
-        return bux(_This, StringText(_Right), *(uint*)((int)_Right + 16));
+        return StringAssign(_This, StringText(_Right), *(uint*)((int)_Right + 16));
     }
 
-    internal static unsafe std.ec* bux(std.ec* _This, sbyte* _Ptr, uint _Count)
+    internal static unsafe std.basic_string* StringAssign(std.basic_string* _This, sbyte* _Ptr, uint _Count)
     {
         return StringPut(_This, 0u, _Ptr, _Count);
     }
 
-    internal static unsafe std.ec* cwu(std.ec* _This, sbyte* _Ptr, uint _Count)
+    internal static unsafe std.basic_string* StringAppend(std.basic_string* _This, sbyte* _Ptr, uint _Count)
     {
         return StringPut(_This, *(uint*)((int)_This + 16), _Ptr, _Count);
     }
 
-    internal static unsafe void cyn(std.ec* _This, sbyte _Ch)
+    internal static unsafe void StringPushBack(std.basic_string* _This, sbyte _Ch)
     {
         StringPut(_This, *(uint*)((int)_This + 16), &_Ch, 1u);
     }
@@ -145,7 +145,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Compares unsigned bytes over the shorter length; on a tie the shorter string orders first.
     /// </summary>
-    internal static unsafe int cfw(std.ec* _Left, std.ec* _Right)
+    internal static unsafe int StringCompare(std.basic_string* _Left, std.basic_string* _Right)
     {
         uint leftSize = *(uint*)((int)_Left + 16);
         uint rightSize = *(uint*)((int)_Right + 16);
@@ -161,20 +161,15 @@ internal unsafe partial class Module1
         return leftSize.CompareTo(rightSize);
     }
 
-    internal static void cwq()
+    internal static void ThrowOutOfRange()
     {
         throw new std.out_of_range("invalid string position");
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool StringEquals(std.ec* _Left, std.ec* _Right)
+    internal static unsafe bool StringEquals(std.basic_string* _Left, std.basic_string* _Right)
     {
-        return cfw(_Left, _Right) == 0;
-    }
-
-    internal static unsafe std.ec* fvi(std.ec* _This, std.ec* _Right)
-    {
-        return cct(_This, _Right);
+        return StringCompare(_Left, _Right) == 0;
     }
 
     /// <summary>
@@ -233,29 +228,29 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static unsafe void dap(std.lk* _This, CStatic** _Val)
+    internal static unsafe void StaticVectorEmplaceBack(std.lk* _This, CStatic** _Val)
     {
         *(int*)VectorOpen(_This, *(int*)((int)_This + 4) - *(int*)_This, 4u) = *(int*)_Val;
     }
 
-    internal static unsafe void dax(std.ll* _This, CComboBox** _Val)
+    internal static unsafe void ComboVectorEmplaceBack(std.ll* _This, CComboBox** _Val)
     {
-        dap((std.lk*)_This, (CStatic**)_Val);
+        StaticVectorEmplaceBack((std.lk*)_This, (CStatic**)_Val);
     }
 
-    internal static unsafe void dbm(std.lk* _This)
+    internal static unsafe void StaticVectorTidy(std.lk* _This)
     {
         VectorFree(_This);
     }
 
-    internal static unsafe void dbt(std.ll* _This)
+    internal static unsafe void ComboVectorTidy(std.ll* _This)
     {
         VectorFree(_This);
     }
 
-    internal static unsafe void dcu(std.hp* _This, std.ec* _Where, std.ec* _Val)
+    internal static unsafe void StringVectorEmplaceRealloc(std.hp* _This, std.basic_string* _Where, std.basic_string* _Val)
     {
-        exr((std.ec*)VectorOpen(_This, (int)_Where - *(int*)_This, 24u), _Val);
+        StringInit((std.basic_string*)VectorOpen(_This, (int)_Where - *(int*)_This, 24u), _Val);
     }
 
     internal static unsafe void ColorVectorFree(std.ty* _This)
@@ -312,35 +307,36 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Pushes a copy of a 56-byte csIsotope: 32 plain bytes, then its own copy of the string at +32.
+    /// Pushes a copy of a 56-byte csIsotope: 32 plain bytes, then its own copy of the string at
+    /// +32.
     /// </summary>
     internal static unsafe void IsotopeVectorPushBack(std.ll* _This, cs.csIsotope* _Val)
     {
         byte* item = VectorOpen(_This, *(int*)((int)_This + 4) - *(int*)_This, 56u);
         Buffer.MemoryCopy(_Val, item, 32, 32);
-        exr((std.ec*)(item + 32), (std.ec*)((int)_Val + 32));
+        StringInit((std.basic_string*)(item + 32), (std.basic_string*)((int)_Val + 32));
     }
 
     /// <summary>
-    /// Median of three: orders the three strings by ctx, exchanging their 24 bytes.
+    /// Median of three: orders the three strings by StringLess, exchanging their 24 bytes.
     /// </summary>
-    internal static unsafe void cuz(std.ec* _First, std.ec* _Mid, std.ec* _Last, std.ih _Pred)
+    internal static unsafe void MedianOfThree(std.basic_string* _First, std.basic_string* _Mid, std.basic_string* _Last, std.less _Pred)
     {
-        if (ctx(&_Pred, _Mid, _First))
+        if (StringLess(&_Pred, _Mid, _First))
         {
             StringSwap(_Mid, _First);
         }
-        if (ctx(&_Pred, _Last, _Mid))
+        if (StringLess(&_Pred, _Last, _Mid))
         {
             StringSwap(_Last, _Mid);
-            if (ctx(&_Pred, _Mid, _First))
+            if (StringLess(&_Pred, _Mid, _First))
             {
                 StringSwap(_Mid, _First);
             }
         }
     }
 
-    static unsafe void StringSwap(std.ec* _Left, std.ec* _Right)
+    static unsafe void StringSwap(std.basic_string* _Left, std.basic_string* _Right)
     {
         byte* swap = stackalloc byte[24];
         Buffer.MemoryCopy(_Left, swap, 24, 24);
@@ -348,12 +344,12 @@ internal unsafe partial class Module1
         Buffer.MemoryCopy(swap, _Right, 24, 24);
     }
 
-    internal static unsafe void ctu(std.hj* _This)
+    internal static unsafe void StringListTreeInit(std.hj* _This)
     {
         MapInit(_This, 32u);
     }
 
-    internal static unsafe void ctv(std.hk* _This)
+    internal static unsafe void MenuTreeInit(std.hk* _This)
     {
         MapInit(_This, 48u);
     }

@@ -40,7 +40,7 @@ public unsafe class ChemistryTests
     {
         csIsotope* i = Block<csIsotope>(56);
         *(int*)i = 12;
-        fvi(fcm(i), Str(Note));
+        StringAssign(fcm(i), Str(Note));
         return i;
     }
 
@@ -146,18 +146,18 @@ public unsafe class ChemistryTests
 
         csIsotope* isotope = Isotope();
         ElementAddIsotope(e, isotope);
-        fvi(fcm(isotope), Str(Note.ToUpper()));
+        StringAssign(fcm(isotope), Str(Note.ToUpper()));
         StringFree(fcm(isotope));
         int* list = (int*)ElementIsotopes(e);
         Assert.Equal(56, list[1] - list[0]);
         Assert.Equal(12, *(int*)list[0]);
-        Assert.Equal(Note, Text((std.ec*)(list[0] + 32)));
+        Assert.Equal(Note, Text((std.basic_string*)(list[0] + 32)));
 
         csElement* twin = Element(Block<csElement>(256), 0);
         Assert.False(ElementNotEquals(e, twin));
-        fvi((std.ec*)(*(int*)ElementIsotopes(twin) + 32), Str("carbon thirteen"));
+        StringAssign((std.basic_string*)(*(int*)ElementIsotopes(twin) + 32), Str("carbon thirteen"));
         Assert.True(ElementNotEquals(e, twin));
-        fvi((std.ec*)(*(int*)ElementIsotopes(twin) + 32), Str(Note));
+        StringAssign((std.basic_string*)(*(int*)ElementIsotopes(twin) + 32), Str(Note));
         ElementSetPeriod(twin, 3);
         Assert.True(ElementNotEquals(e, twin));
     }
@@ -258,7 +258,7 @@ public unsafe class ChemistryTests
 
         byte* names = Block<byte>(16), entries = Block<byte>(3 * 28);
         string[] entryNames = { "alpha", "beta", "beta" };
-        for (int i = 0; i < 3; i++) fvi((std.ec*)(entries + i * 28), Str(entryNames[i]));
+        for (int i = 0; i < 3; i++) StringAssign((std.basic_string*)(entries + i * 28), Str(entryNames[i]));
         *(int*)(names + 4) = (int)entries;
         *(int*)(names + 8) = *(int*)(names + 12) = (int)entries + 3 * 28;
         int[] found = entryNames.Concat(new[] { "gamma" }).Select(n => NameValueCollectionIndexOf((NameValueCollection*)names, Str(n))).ToArray();
@@ -266,13 +266,13 @@ public unsafe class ChemistryTests
         Assert.Equal(-1, NameValueCollectionIndexOf((NameValueCollection*)Block<byte>(16), Str("alpha")));
 
         byte* from = Block<byte>(72), to = Block<byte>(72);
-        fvi((std.ec*)from, Str("charge"));
-        fvi((std.ec*)(from + 24), Str("a palette name over sixteen"));
+        StringAssign((std.basic_string*)from, Str("charge"));
+        StringAssign((std.basic_string*)(from + 24), Str("a palette name over sixteen"));
         *(int*)(from + 48) = 7;
         *(double*)(from + 56) = -1.5;
         *(double*)(from + 64) = 2.5;
         ColorByAtomPropAssign((ColorByAtomProp*)to, (ColorByAtomProp*)from);
-        Assert.Equal(("charge", "a palette name over sixteen"), (Text((std.ec*)to), Text((std.ec*)(to + 24))));
+        Assert.Equal(("charge", "a palette name over sixteen"), (Text((std.basic_string*)to), Text((std.basic_string*)(to + 24))));
         Assert.Equal((7, -1.5, 2.5), (*(int*)(to + 48), *(double*)(to + 56), *(double*)(to + 64)));
 
         ccObject* o = Block<ccObject>(8);

@@ -13,10 +13,10 @@ public unsafe class EventHandlerDelegateFunctorTests
     public void Boost_function_runs_on_each_click_until_disposed()
     {
         callback = () => calls++;
-        boost.ah* function = Native.Block<boost.ah>(40u);
+        boost.function* function = Native.Block<boost.function>(40u);
         Module1.BindFunction(function, Marshal.GetFunctionPointerForDelegate(callback));
         var functor = new EventHandlerDelegateFunctor(function);
-        Module1.anz((boost.bj*)function);
+        Module1.FunctionClear((boost.function0*)function);
         using (var form = new Form())
         {
             var button = new Button();

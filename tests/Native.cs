@@ -6,7 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Builds native objects in the arena for the tests, through the parts' own string code.
+/// Builds native objects in the arena for the tests, through the library's own string code.
 /// </summary>
 static unsafe class Native
 {
@@ -18,14 +18,14 @@ static unsafe class Native
     /// <summary>
     /// A std string in the arena holding value.
     /// </summary>
-    public static std.ec* Str(string value)
+    public static std.basic_string* Str(string value)
     {
-        std.ec* s = Block<std.ec>(24u);
-        Module1.cct(s, Module1.ArenaText(value));
+        std.basic_string* s = Block<std.basic_string>(24u);
+        Module1.StringAssign(s, Module1.ArenaText(value));
         return s;
     }
 
-    public static string Text(std.ec* s) => Marshal.PtrToStringAnsi((System.IntPtr)Module1.StringText(s));
+    public static string Text(std.basic_string* s) => Marshal.PtrToStringAnsi((System.IntPtr)Module1.StringText(s));
 
     public static string Text(sbyte* s) => Marshal.PtrToStringAnsi((System.IntPtr)s);
 }

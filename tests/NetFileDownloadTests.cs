@@ -13,17 +13,17 @@ using Xunit;
 static unsafe class Helpers
 {
     // An arena array of 24-byte std strings.
-    public static std.ec* Strings(params string[] values)
+    public static std.basic_string* Strings(params string[] values)
     {
-        std.ec* first = Native.Block<std.ec>((uint)values.Length * 24u);
+        std.basic_string* first = Native.Block<std.basic_string>((uint)values.Length * 24u);
         for (int i = 0; i < values.Length; i++)
         {
-            Module1.cct(first + i * 24, Module1.ArenaText(values[i]));
+            Module1.StringAssign(first + i * 24, Module1.ArenaText(values[i]));
         }
         return first;
     }
 
-    public static string[] Texts(std.ec* first, int count) =>
+    public static string[] Texts(std.basic_string* first, int count) =>
         Enumerable.Range(0, count).Select(i => Native.Text(first + i * 24)).ToArray();
 
     // Delivers posted messages until done() holds or five seconds pass.
@@ -50,8 +50,8 @@ public unsafe class SortingTests
     [Fact]
     public void Pivot_MedianOfThree_AndOfNineAbove40()
     {
-        std.ec* three = Helpers.Strings("pear", "apple", "fig");
-        Module1.ctw(three, three + 24, three + 48, default);
+        std.basic_string* three = Helpers.Strings("pear", "apple", "fig");
+        Module1.GuessMedian(three, three + 24, three + 48, default);
         Assert.Equal(new[] { "apple", "fig", "pear" }, Helpers.Texts(three, 3));
 
         // Every 6th of 49: medians of (a b c) (x y z) (g h i) are b, y, h, and theirs is h.
@@ -60,8 +60,8 @@ public unsafe class SortingTests
         {
             values[i * 6] = "abcxyzghi"[i].ToString();
         }
-        std.ec* many = Helpers.Strings(values);
-        Module1.ctw(many, many + 24 * 24, many + 48 * 24, default);
+        std.basic_string* many = Helpers.Strings(values);
+        Module1.GuessMedian(many, many + 24 * 24, many + 48 * 24, default);
         Assert.Equal("h", Native.Text(many + 24 * 24));
     }
 
@@ -70,16 +70,17 @@ public unsafe class SortingTests
     {
         string[] values = { "banana", "kiwi", "apple pie", "grape", "cherry", "pear", "a string longer than fifteen", "fig", "date", "apple" };
         int n = values.Length;
-        std.ec* first = Helpers.Strings(values);
-        // Builds the heap from the last parent up, then pops each top to the end of the shrinking heap.
+        std.basic_string* first = Helpers.Strings(values);
+        // Builds the heap from the last parent up, then pops each top to the end of the shrinking
+        // heap.
         for (int hole = n / 2 - 1; hole >= 0; hole--)
         {
-            Module1.cua(first, hole, n, Native.Str(Native.Text(first + hole * 24)), default);
+            Module1.PopHeapHole(first, hole, n, Native.Str(Native.Text(first + hole * 24)), default);
         }
         for (int last = n - 1; last >= 1; last--)
         {
-            std.ec* end = first + last * 24;
-            Module1.cvd(first, end, end, Native.Str(Native.Text(end)), default);
+            std.basic_string* end = first + last * 24;
+            Module1.PopHeap(first, end, end, Native.Str(Native.Text(end)), default);
         }
         Assert.Equal(values.OrderBy(v => v, StringComparer.Ordinal), Helpers.Texts(first, n));
     }
@@ -87,8 +88,8 @@ public unsafe class SortingTests
     [Fact]
     public void CopyBackward_HandlesOverlap()
     {
-        std.ec* first = Helpers.Strings("a", "b", "c", "d", "e");
-        Assert.True(Module1.cuc(first, first + 3 * 24, first + 4 * 24) == first + 24);
+        std.basic_string* first = Helpers.Strings("a", "b", "c", "d", "e");
+        Assert.True(Module1.CopyBackward(first, first + 3 * 24, first + 4 * 24) == first + 24);
         Assert.Equal(new[] { "a", "a", "b", "c", "e" }, Helpers.Texts(first, 5));
     }
 }
@@ -98,10 +99,10 @@ public unsafe class StringTests
     [Fact]
     public void Append_StringCharAndCString_GrowsOntoHeap()
     {
-        std.ec* s = Native.Str("abc");
-        Module1.cwv(s, Native.Str("-0123456789abcdef"));
-        Module1.cwv(s, (sbyte)'!');
-        Module1.cwv(s, Module1.ArenaText("xyz"));
+        std.basic_string* s = Native.Str("abc");
+        Module1.StringAddAssign(s, Native.Str("-0123456789abcdef"));
+        Module1.StringAddAssign(s, (sbyte)'!');
+        Module1.StringAddAssign(s, Module1.ArenaText("xyz"));
         Assert.Equal("abc-0123456789abcdef!xyz", Native.Text(s));
         Assert.Equal(24u, *(uint*)((int)s + 16));
         Assert.True(*(uint*)((int)s + 20) >= 24u);
@@ -110,18 +111,18 @@ public unsafe class StringTests
     [Fact]
     public void Find_GivesPositionOrNpos()
     {
-        std.ec* s = Native.Str("hello world, hello");
-        Assert.Equal(6u, Module1.cxz(s, Module1.ArenaText("world"), 0));
-        Assert.Equal(13u, Module1.cxz(s, Module1.ArenaText("hello"), 13));
-        Assert.Equal(uint.MaxValue, Module1.cxz(s, Module1.ArenaText("word"), 0));
+        std.basic_string* s = Native.Str("hello world, hello");
+        Assert.Equal(6u, Module1.StringFind(s, Module1.ArenaText("world"), 0));
+        Assert.Equal(13u, Module1.StringFind(s, Module1.ArenaText("hello"), 13));
+        Assert.Equal(uint.MaxValue, Module1.StringFind(s, Module1.ArenaText("word"), 0));
     }
 
     [Fact]
     public void CharacterSearch_FindsOrGivesNull()
     {
         sbyte* text = Module1.ArenaText("hello world");
-        Assert.True(Module1.cyh(text, 7, Module1.ArenaText("w")) == text + 6);
-        Assert.True(Module1.cyh(text, 6, Module1.ArenaText("w")) == null);
+        Assert.True(Module1.FindChar(text, 7, Module1.ArenaText("w")) == text + 6);
+        Assert.True(Module1.FindChar(text, 6, Module1.ArenaText("w")) == null);
         Assert.True(Module1.strchr(text, 'w') == text + 6);
         Assert.True(Module1.strchr(text, 'z') == null);
     }
@@ -130,21 +131,21 @@ public unsafe class StringTests
     public void OffsetCheck_AcceptsLength_ThrowsPastEnd()
     {
         std.ed* s = (std.ed*)Native.Str("abc");
-        Module1.cwr(s, 3);
-        Assert.Throws<std.out_of_range>(() => Module1.cwr(s, 4));
+        Module1.StringCheckOffset(s, 3);
+        Assert.Throws<std.out_of_range>(() => Module1.StringCheckOffset(s, 4));
     }
 
     [Fact]
     public void Emptiness_AndCStringComparison()
     {
-        Assert.True(Module1.czf(Native.Str("")));
-        Assert.False(Module1.czf(Native.Str("x")));
-        ATL.ei* cs = Native.Block<ATL.ei>(4);
+        Assert.True(Module1.StringEmpty(Native.Str("")));
+        Assert.False(Module1.StringEmpty(Native.Str("x")));
+        ATL.CStringT* cs = Native.Block<ATL.CStringT>(4);
         *(int*)cs = (int)Module1.ArenaText("abc");
-        Assert.True(Module1.czg(cs, Module1.ArenaText("abc")));
-        Assert.False(Module1.czg(cs, Module1.ArenaText("abd")));
-        Assert.False(Module1.dbf(cs, Module1.ArenaText("abc")));
-        Assert.True(Module1.dbf(cs, Module1.ArenaText("abd")));
+        Assert.True(Module1.CStringEquals(cs, Module1.ArenaText("abc")));
+        Assert.False(Module1.CStringEquals(cs, Module1.ArenaText("abd")));
+        Assert.False(Module1.CStringNotEquals(cs, Module1.ArenaText("abc")));
+        Assert.True(Module1.CStringNotEquals(cs, Module1.ArenaText("abd")));
     }
 }
 
@@ -157,10 +158,10 @@ public unsafe class VectorTests
         string[] values = Enumerable.Range(0, 10).Select(i => new string((char)('a' + i), i * 3)).ToArray();
         foreach (string value in values)
         {
-            Module1.exv(v, Native.Str(value));
+            Module1.StringVectorPushBack(v, Native.Str(value));
         }
         Assert.Equal(10 * 24, *(int*)((int)v + 4) - *(int*)v);
-        Assert.Equal(values, Helpers.Texts((std.ec*)*(int*)v, 10));
+        Assert.Equal(values, Helpers.Texts((std.basic_string*)*(int*)v, 10));
     }
 
     [Fact]
@@ -172,21 +173,22 @@ public unsafe class VectorTests
         for (int i = 1; i <= 5; i++)
         {
             *item = i;
-            Module1.dao(statics, (CStatic**)item);
+            Module1.StaticVectorPushBack(statics, (CStatic**)item);
             *item = -i;
-            Module1.daw(combos, (CComboBox**)item);
+            Module1.ComboVectorPushBack(combos, (CComboBox**)item);
         }
         Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Enumerable.Range(0, 5).Select(i => ((int*)*(int*)statics)[i]));
         Assert.Equal(new[] { -1, -2, -3, -4, -5 }, Enumerable.Range(0, 5).Select(i => ((int*)*(int*)combos)[i]));
-        Module1.dar(statics);
-        Module1.daz(combos);
+        Module1.StaticVectorFree(statics);
+        Module1.ComboVectorFree(combos);
         Assert.All(new[] { 0, 4, 8 }, o => Assert.Equal(0, *(int*)((int)statics + o) | *(int*)((int)combos + o)));
     }
 }
 
 public unsafe class NetFileTests
 {
-    // Answers one request on loopback with body over HTTP/1.0, holding the reply until release is set.
+    // Answers one request on loopback with body over HTTP/1.0, holding the reply until release is
+    // set.
     static string Serve(string body, ManualResetEventSlim requested = null, ManualResetEventSlim release = null)
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
@@ -214,8 +216,8 @@ public unsafe class NetFileTests
     static CGetNetFile* Start(string url, string local, List<(uint, uint, uint)> posted)
     {
         CGetNetFile* p = Helpers.Download(42, Module1.CreateWindow((m, w, l) => { posted.Add((m, w, l)); return 0; }));
-        Module1.cct((std.ec*)((int)p + 4), Module1.ArenaText(url));
-        Module1.cct((std.ec*)((int)p + 76), Module1.ArenaText(local));
+        Module1.StringAssign((std.basic_string*)((int)p + 4), Module1.ArenaText(url));
+        Module1.StringAssign((std.basic_string*)((int)p + 76), Module1.ArenaText(local));
         Module1.StartDownloadNetFile(p);
         return p;
     }
@@ -262,7 +264,7 @@ public unsafe class NetFileTests
         var posted = new List<(uint, uint, uint)>();
         CGetNetFile* p = Start(Serve("content", requested, release), local, posted);
         Assert.True(requested.Wait(5000));
-        Assert.True(Module1.cxp(p));
+        Assert.True(Module1.NetFileStop(p));
         release.Set();
         Helpers.Pump(() => *((byte*)p + 144) == 0);
         while (Module1.DispatchMessage(100))
@@ -278,16 +280,17 @@ public unsafe class NetFileTests
     {
         string folder = Path.GetTempPath(), file = TempPath(), missing = TempPath();
         File.WriteAllText(file, "x");
-        Assert.Equal((true, false), (Module1.cxu(Native.Str(folder)), Module1.cxv(Native.Str(folder))));
-        Assert.Equal((false, true), (Module1.cxu(Native.Str(file)), Module1.cxv(Native.Str(file))));
-        Assert.Equal((false, false), (Module1.cxu(Native.Str(missing)), Module1.cxv(Native.Str(missing))));
+        Assert.Equal((true, false), (Module1.IsDirectory(Native.Str(folder)), Module1.IsFile(Native.Str(folder))));
+        Assert.Equal((false, true), (Module1.IsDirectory(Native.Str(file)), Module1.IsFile(Native.Str(file))));
+        Assert.Equal((false, false), (Module1.IsDirectory(Native.Str(missing)), Module1.IsFile(Native.Str(missing))));
         File.Delete(file);
     }
 }
 
 public unsafe class NetFileDialogTests
 {
-    // A dialog whose downloads have ids 11, 12 and 13, and a window that hands notices to czp.
+    // A dialog whose downloads have ids 11, 12 and 13, and a window that hands notices to
+    // NetFileDlgOnNotice.
     static CGetNetFileDlg* Dialog(out int window)
     {
         int dlg = (int)Native.Block<CGetNetFileDlg>(480);
@@ -295,7 +298,7 @@ public unsafe class NetFileDialogTests
         {
             *(int*)(dlg + 328 + 4 * i) = 11 + i;
         }
-        window = Module1.CreateWindow((m, w, l) => m == 1025 ? Module1.czp((CGetNetFileDlg*)dlg, w, (int)l) : 0);
+        window = Module1.CreateWindow((m, w, l) => m == 1025 ? Module1.NetFileDlgOnNotice((CGetNetFileDlg*)dlg, w, (int)l) : 0);
         return (CGetNetFileDlg*)dlg;
     }
 
@@ -320,11 +323,11 @@ public unsafe class NetFileDialogTests
         for (int id = 11; id <= 13; id++)
         {
             Item(dlg, 2012, "");
-            Assert.Equal(1, Module1.cxi(Helpers.Download(id, window), 0, 0));
+            Assert.Equal(1, Module1.NetFileSendNotice(Helpers.Download(id, window), 0, 0));
             Assert.Contains("complete", Item(dlg, 2012));
         }
         Item(dlg, 2012, "");
-        Assert.Equal(0, Module1.cxi(Helpers.Download(99, window), 0, 0));
+        Assert.Equal(0, Module1.NetFileSendNotice(Helpers.Download(99, window), 0, 0));
         Assert.Equal("", Item(dlg, 2012));
     }
 
@@ -332,10 +335,10 @@ public unsafe class NetFileDialogTests
     public void PostedNotice_ShowsOutcomeByStatus()
     {
         CGetNetFileDlg* dlg = Dialog(out int window);
-        Module1.cxj(Helpers.Download(12, window), 0, 0);
+        Module1.NetFilePostNotice(Helpers.Download(12, window), 0, 0);
         Helpers.Pump(() => Item(dlg, 2012) != null);
         string complete = Item(dlg, 2012);
-        Module1.cxj(Helpers.Download(12, window), 0, 1);
+        Module1.NetFilePostNotice(Helpers.Download(12, window), 0, 1);
         Helpers.Pump(() => Item(dlg, 2012) != complete);
         Assert.Contains("complete", complete);
         Assert.DoesNotContain("complete", Item(dlg, 2012));
@@ -349,7 +352,7 @@ public unsafe class NetFileDialogTests
         dx[0] = 1;
         dx[1] = (int)dlg;
         Item(dlg, 2013, "typed in");
-        Module1.czm(dlg, (CDataExchange*)dx);
+        Module1.NetFileDlgDataExchange(dlg, (CDataExchange*)dx);
         Assert.Equal("typed in", Native.Text((sbyte*)*(int*)((int)dlg + 472)));
         lock (Module1.controlItems)
         {
@@ -357,7 +360,7 @@ public unsafe class NetFileDialogTests
         }
         dx[0] = 0;
         *(int*)((int)dlg + 472) = (int)Module1.ArenaText("shown");
-        Module1.czm(dlg, (CDataExchange*)dx);
+        Module1.NetFileDlgDataExchange(dlg, (CDataExchange*)dx);
         Assert.Equal("shown", Item(dlg, 2013));
     }
 
@@ -371,7 +374,7 @@ public unsafe class NetFileDialogTests
         {
             *slot = combos[i] = (int)Native.Block<CComboBox>(16);
             Module1.SetCurSel((CComboBox*)*slot, -1);
-            Module1.daw((std.ll*)((int)dlg + 304), (CComboBox**)slot);
+            Module1.ComboVectorPushBack((std.ll*)((int)dlg + 304), (CComboBox**)slot);
         }
         Module1.daj(dlg);
         lock (Module1.comboSelections)
@@ -389,10 +392,10 @@ public unsafe class RegistryAndEnvironmentTests
         using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\ManagedLayerTests"))
         {
             string name = "NetFile-" + Guid.NewGuid().ToString("N");
-            Assert.True(Module1.cxy(Module1.OpenKeyHandle(key), Native.Str(name), Native.Str("a value past sixteen chars")));
+            Assert.True(Module1.RegSetString(Module1.OpenKeyHandle(key), Native.Str(name), Native.Str("a value past sixteen chars")));
             Assert.Equal("a value past sixteen chars", key.GetValue(name));
             key.DeleteValue(name);
-            Assert.False(Module1.cxy(null, Native.Str(name), Native.Str("v")));
+            Assert.False(Module1.RegSetString(null, Native.Str(name), Native.Str("v")));
             Assert.Null(key.GetValue(name));
         }
     }
@@ -417,17 +420,17 @@ public unsafe class DateTests
     public void SpanSeconds_RoundHalfAwayFromZero(double seconds, double expected)
     {
         ATL.COleDateTimeSpan* span = Native.Block<ATL.COleDateTimeSpan>(16);
-        Module1.cze(span, seconds / 86400.0);
-        Assert.Equal(expected, Module1.cyp(span));
+        Module1.DateSpanInit(span, seconds / 86400.0);
+        Assert.Equal(expected, Module1.DateSpanTotalSeconds(span));
     }
 
     [Fact]
     public void NegativeDates_ConvertBothWays_PositivePassesThrough()
     {
-        Assert.Equal(-2.75, Module1.cyr(-1.25));
-        Assert.Equal(-1.25, Module1.cys(-2.75));
-        Assert.Equal(1.25, Module1.cyr(1.25));
-        Assert.Equal(1.25, Module1.cys(1.25));
+        Assert.Equal(-2.75, Module1.OleDateToLinear(-1.25));
+        Assert.Equal(-1.25, Module1.LinearToOleDate(-2.75));
+        Assert.Equal(1.25, Module1.OleDateToLinear(1.25));
+        Assert.Equal(1.25, Module1.LinearToOleDate(1.25));
     }
 
     [Fact]
@@ -435,15 +438,15 @@ public unsafe class DateTests
     {
         ATL.COleDateTimeSpan* span = Native.Block<ATL.COleDateTimeSpan>(16);
         int* status = (int*)((int)span + 8);
-        Module1.cze(span, -3615898.0);
+        Module1.DateSpanInit(span, -3615898.0);
         Assert.Equal(1, *status);
-        Module1.cze(span, 10.0);
+        Module1.DateSpanInit(span, 10.0);
         Assert.Equal(0, *status);
         *(double*)span = 3615898.0;
-        Module1.czd(span);
+        Module1.DateSpanCheckRange(span);
         Assert.Equal(1, *status);
         *(double*)span = 10.0;
-        Module1.czd(span);
+        Module1.DateSpanCheckRange(span);
         Assert.Equal(1, *status);
     }
 
@@ -456,10 +459,10 @@ public unsafe class DateTests
         st[3] = 1;
         st[4] = 12;
         ATL.COleDateTime* date = Native.Block<ATL.COleDateTime>(16);
-        Assert.Equal(1, Module1.cyz(date, (_SYSTEMTIME*)st));
+        Assert.Equal(1, Module1.OleDateSetSystemTime(date, (_SYSTEMTIME*)st));
         Assert.Equal(36526.5, *(double*)date);
         st[1] = 2;
         st[3] = 30;
-        Assert.Equal(0, Module1.cyz(date, (_SYSTEMTIME*)st));
+        Assert.Equal(0, Module1.OleDateSetSystemTime(date, (_SYSTEMTIME*)st));
     }
 }
