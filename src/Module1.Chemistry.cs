@@ -242,18 +242,16 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool RealNumNotEquals(csRealNum* self, csRealNum* v2)
 	{
-		// This returns the negation of RealNumEquals.
-		return (byte)(!RealNumEquals(self, v2) ? 1u : 0u) != 0;
+		return !RealNumEquals(self, v2);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool RealNumIsZero(csRealNum* self, double tol)
 	{
 		double value = *(double*)self;
-		double magnitude;
 		// Taking the absolute value means a value within tol on either side of zero counts as
 		// zero. Example: -0.001 with tol 0.01 gives true.
-		magnitude = ((!(value > 0.0)) ? (0.0 - value) : value);
+		double magnitude = value > 0.0 ? value : 0.0 - value;
 		return magnitude <= tol;
 	}
 
@@ -303,8 +301,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool ElementNotEquals(csElement* self, csElement* other)
 	{
-		// This returns the negation of ElementEquals.
-		return (byte)(!ElementEquals(self, other) ? 1u : 0u) != 0;
+		return !ElementEquals(self, other);
 	}
 
 	internal unsafe static void ElementAddIsotope(csElement* self, csIsotope* i)
@@ -407,8 +404,7 @@ internal partial class Module1
 
 	internal unsafe static void ElementSetSymbol(csElement* self, basic_string* sym)
 	{
-		basic_string* asym;
-		asym = (basic_string*)((nint)self + 44);
+		basic_string* asym = (basic_string*)((nint)self + 44);
 		// Only a real change to the symbol sets the dirty byte at offset 0. Assigning the same
 		// symbol leaves the element unmodified.
 		if (!StringEquals(sym, asym))
@@ -420,8 +416,7 @@ internal partial class Module1
 
 	internal unsafe static void ElementSetName(csElement* self, basic_string* name)
 	{
-		basic_string* name2;
-		name2 = (basic_string*)((nint)self + 84);
+		basic_string* name2 = (basic_string*)((nint)self + 84);
 		if (!StringEquals(name2, name))
 		{
 			*(sbyte*)self = 1;
@@ -460,8 +455,7 @@ internal partial class Module1
 
 	internal unsafe static void fea(csElement* self, basic_string* disc)
 	{
-		basic_string* disc2;
-		disc2 = (basic_string*)((nint)self + 204);
+		basic_string* disc2 = (basic_string*)((nint)self + 204);
 		if (!StringEquals(disc, disc2))
 		{
 			*(sbyte*)self = 1;
@@ -487,8 +481,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool PeriodicTableNotEquals(csPeriodicTable* self, csPeriodicTable* other)
 	{
-		// This returns the negation of PeriodicTableEquals.
-		return (byte)(!PeriodicTableEquals(self, other) ? 1u : 0u) != 0;
+		return !PeriodicTableEquals(self, other);
 	}
 
 	internal unsafe static int PeriodicTableCount(csPeriodicTable* self)
@@ -501,24 +494,18 @@ internal partial class Module1
 
 	internal unsafe static csElement* PeriodicTableElement(csPeriodicTable* self, int elmNo)
 	{
-		bool inRange;
 		// Valid numbers run from 1 to the element count. Zero, negatives or numbers past the end
 		// give a null pointer rather than reading outside the array.
-		inRange = elmNo > 0 && elmNo <= (*(int*)((nint)self + 4 + 4) - *(int*)((nint)self + 4) >> 8) - 1;
-		int result;
+		bool inRange = elmNo > 0 && elmNo <= (*(int*)((nint)self + 4 + 4) - *(int*)((nint)self + 4) >> 8) - 1;
 		// The element address is the array base plus elmNo * 256. Element 6 therefore sits 1536
 		// bytes past the base.
-		result = (inRange ? (elmNo * 256 + *(int*)((nint)self + 4)) : 0);
-		return (csElement*)result;
+		return (csElement*)(inRange ? (elmNo * 256 + *(int*)((nint)self + 4)) : 0);
 	}
 
 	internal unsafe static csElement* PeriodicTableElementConst(csPeriodicTable* self, int elmNo)
 	{
-		bool inRange;
-		inRange = elmNo > 0 && elmNo <= (*(int*)((nint)self + 4 + 4) - *(int*)((nint)self + 4) >> 8) - 1;
-		int result;
-		result = (inRange ? (elmNo * 256 + *(int*)((nint)self + 4)) : 0);
-		return (csElement*)result;
+		bool inRange = elmNo > 0 && elmNo <= (*(int*)((nint)self + 4 + 4) - *(int*)((nint)self + 4) >> 8) - 1;
+		return (csElement*)(inRange ? (elmNo * 256 + *(int*)((nint)self + 4)) : 0);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -569,21 +556,21 @@ internal partial class Module1
 	{
 		// This is true for 1 through 103 except the numbers IsTransitionMetal accepts, so e = 0 and any e
 		// above 103 give false.
-		return (byte)(((uint)(e - 1) <= 102u && !IsTransitionMetal(e)) ? 1u : 0u) != 0;
+		return (uint)(e - 1) <= 102u && !IsTransitionMetal(e);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsLanthanide(int e)
 	{
 		// The range is 57 through 71.
-		return (byte)(((uint)(e - 57) <= 14u) ? 1u : 0u) != 0;
+		return (uint)(e - 57) <= 14u;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsActinide(int e)
 	{
 		// The range is 89 through 103.
-		return (byte)(((uint)(e - 89) <= 14u) ? 1u : 0u) != 0;
+		return (uint)(e - 89) <= 14u;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -607,7 +594,7 @@ internal partial class Module1
 	internal static bool IsAlkalineEarthMetal(int e)
 	{
 		// The accepted numbers are 4, 12, 20, 38, 56 and 88, each being the offset plus 4.
-		return (byte)((uint)(e - 4) switch
+		return (uint)(e - 4) switch
 		{
 			0u => true, 
 			8u => true, 
@@ -616,14 +603,14 @@ internal partial class Module1
 			52u => true, 
 			84u => true, 
 			_ => false, 
-		} ? 1u : 0u) != 0;
+		};
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsBoronGroup(int e)
 	{
 		// The accepted numbers are 5, 13, 31, 49 and 81.
-		return (byte)((e - 5) switch
+		return (e - 5) switch
 		{
 			0 => true, 
 			8 => true, 
@@ -631,7 +618,7 @@ internal partial class Module1
 			44 => true, 
 			76 => true, 
 			_ => false, 
-		} ? 1u : 0u) != 0;
+		};
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -851,16 +838,7 @@ internal partial class Module1
 		{
 			return 5;
 		}
-		int result;
-		if (e > 124)
-		{
-			result = -1;
-		}
-		else
-		{
-			result = 6;
-		}
-		return result;
+		return e > 124 ? -1 : 6;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -880,7 +858,7 @@ internal partial class Module1
 		{
 			result = true;
 		}
-		return (byte)(result ? 1u : 0u) != 0;
+		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -910,16 +888,14 @@ internal partial class Module1
 
 	internal unsafe static cs_ElementState PeriodicTableElementState(csPeriodicTable* self, int e, float degreesCelsius)
 	{
-		csElement* ptr;
-		// PeriodicTableElementConst returns null for an out-of-range element number, and the reads below
-		// do not check for it. Callers must keep e in range, as checked by PeriodicTableHasElement.
-		ptr = PeriodicTableElementConst(self, e);
-		cs_ElementState result;
+		// PeriodicTableElementConst returns null for an out-of-range element number, and the reads
+		// below do not check for it. Callers must keep e in range, as checked by
+		// PeriodicTableHasElement.
+		csElement* ptr = PeriodicTableElementConst(self, e);
 		// The boiling point at offset 144 is tested before the melting point at offset 128.
 		// Anything above boiling is Gas, anything above melting is Liquid, and everything else is
 		// Solid. A temperature exactly equal to a threshold stays in the lower state.
-		result = ((!(degreesCelsius > *(double*)((nint)ptr + 144))) ? ((!(degreesCelsius > *(double*)((nint)ptr + 128))) ? cs_ElementState.Solid : cs_ElementState.Liquid) : cs_ElementState.Gas);
-		return result;
+		return degreesCelsius > *(double*)((nint)ptr + 144) ? cs_ElementState.Gas : degreesCelsius > *(double*)((nint)ptr + 128) ? cs_ElementState.Liquid : cs_ElementState.Solid;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1009,7 +985,6 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool ffv(ValType.Type type)
 	{
-		bool result;
 		switch (type)
 		{
 		case ValType.Type.Type_Int16:
@@ -1020,29 +995,21 @@ internal partial class Module1
 		case ValType.Type.Type_UInt64:
 		case ValType.Type.Type_Float:
 		case ValType.Type.Type_Double:
-			result = true;
-			break;
+			return true;
 		default:
-			result = false;
-			break;
+			return false;
 		}
-		return result;
 	}
 
 	internal unsafe static int NameValueCollectionIndexOf(NameValueCollection* self, basic_string* name)
 	{
-		sl* ptr;
-		int index;
-		index = 0;
-		NameValueCollection* entries;
-		entries = (NameValueCollection*)((nint)self + 4);
-		ptr = (sl*)entries;
+		int index = 0;
+		sl* entries = (sl*)((nint)self + 4);
 		// Each name/value entry takes 28 bytes. The entry count is the byte span divided by 28,
 		// and a span of zero skips the loop and returns -1.
-		if ((uint)((*(int*)((nint)ptr + 4) - *(int*)ptr) / 28) > 0u)
+		if ((uint)((*(int*)((nint)entries + 4) - *(int*)entries) / 28) > 0u)
 		{
-			int offset;
-			offset = 0;
+			int offset = 0;
 			do
 			{
 				// The name is compared at the start of each 28-byte entry. The first match wins,
@@ -1053,11 +1020,9 @@ internal partial class Module1
 				}
 				index++;
 				offset += 28;
-				// The bounds are read again from the collection on every pass instead of being
-				// cached.
-				ptr = (sl*)entries;
 			}
-			while ((uint)index < (uint)((*(int*)((nint)ptr + 4) - *(int*)ptr) / 28));
+			// The bounds are read again from the collection on every pass instead of being cached.
+			while ((uint)index < (uint)((*(int*)((nint)entries + 4) - *(int*)entries) / 28));
 		}
 		// -1 means no entry matched, including when the collection is empty.
 		return -1;
