@@ -43,15 +43,15 @@ internal class EventHandlerDelegateFunctor : IDisposable
         }
     }
 
-    unsafe void Handler(object A_0, EventArgs A_1)
+    unsafe void Handler(object sender, EventArgs e)
     {
         Module1.FunctionCall((boost.function0*)handler);
     }
 
     [HandleProcessCorruptedStateExceptions]
-    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        if (A_0)
+        if (disposing)
         {
             DisposeManaged();
         }

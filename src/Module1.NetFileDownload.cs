@@ -14,15 +14,13 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe void GuessMedian(std.basic_string* _First, std.basic_string* _Mid, std.basic_string* _Last, std.less _Pred)
     {
-        int twoSteps;
-        int step;
         int count = (int)(((long)_Last - (long)_First) / 24L);
         if (40 < count)
         {
             // Rounds up to the nearest eighth, so 41 elements give 5 rather than 5.125.
             int eighth = count + 1 >> 3;
-            twoSteps = (eighth << 1) * 24;
-            step = eighth * 24;
+            int twoSteps = (eighth << 1) * 24;
+            int step = eighth * 24;
             MedianOfThree(_First, (std.basic_string*)((int)_First + step), (std.basic_string*)((int)_First + twoSteps), _Pred);
             MedianOfThree((std.basic_string*)((int)_Mid - step), _Mid, (std.basic_string*)((int)_Mid + step), _Pred);
             std.basic_string* _Mid3 = (std.basic_string*)((int)_Last - step);
@@ -274,7 +272,7 @@ internal unsafe partial class Module1
     internal static unsafe std.hl* PairInit(std.hl* _This, std.piecewise_construct_t _Tag, std.jo* _Val1, std.gk* _Val2)
     {
         *(int*)_This = **(int**)_Val1;
-        std.hp* items = (std.hp*)(void*)((int)_This + 4);
+        std.hp* items = (std.hp*)((int)_This + 4);
         *(int*)items = 0;
         *(int*)((int)items + 4) = 0;
         *(int*)((int)items + 8) = 0;
@@ -300,7 +298,7 @@ internal unsafe partial class Module1
     internal static unsafe std.hl* PairInit(std.hl* _This, std.jo* _Val1, std.gk* _Val2, std.gf _Indices1, std.ge _Indices2)
     {
         *(int*)_This = **(int**)_Val1;
-        std.hp* items = (std.hp*)(void*)((int)_This + 4);
+        std.hp* items = (std.hp*)((int)_This + 4);
         *(int*)items = 0;
         *(int*)((int)items + 4) = 0;
         *(int*)((int)items + 8) = 0;
@@ -396,7 +394,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe void NetFileSetStop(CGetNetFile* _This, [MarshalAs(UnmanagedType.U1)] bool signal)
     {
-        *((byte*)_This + 144) = (byte)checked(unchecked((sbyte)(signal ? 1 : 0)));
+        *((byte*)_This + 144) = (byte)(signal ? 1 : 0);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -501,7 +499,7 @@ internal unsafe partial class Module1
             while (*end != 0);
         }
         uint length = (uint)((int)end - (int)subs);
-        sbyte* tag = strchrConst(s, 60);
+        sbyte* tag = strchrConst(s, '<');
         // Lookup returns null once no '<' remains. Null is below s, so the comparison ends the
         // loop.
         if ((uint)tag >= (uint)s)
@@ -512,7 +510,7 @@ internal unsafe partial class Module1
                 {
                     return true;
                 }
-                tag = strchrConst((sbyte*)((int)tag + 1), 60);
+                tag = strchrConst((sbyte*)((int)tag + 1), '<');
             }
             while ((uint)tag >= (uint)s);
         }
@@ -526,7 +524,6 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsDirectory(std.basic_string* path)
     {
-        int result;
         if (*(uint*)((int)path + 16) != 0)
         {
             uint capacity = *(uint*)((int)path + 20);
@@ -535,22 +532,15 @@ internal unsafe partial class Module1
             {
                 text = *(sbyte**)path;
             }
-            if (*text != 92)
+            if (*text != '\\')
             {
-                text = (sbyte*)path;
-                if (16u <= capacity)
-                {
-                    text = *(sbyte**)path;
-                }
                 uint fileAttr = GetFileAttributesA(text);
                 // Failure returns all bits set, so that value counts as "not found" before the
                 // directory bit 0x10 is tested.
-                result = ((fileAttr != uint.MaxValue && (fileAttr & 0x10u) != 0) ? 1 : 0);
-                return (byte)result != 0;
+                return fileAttr != uint.MaxValue && (fileAttr & 0x10u) != 0;
             }
         }
-        result = 0;
-        return (byte)result != 0;
+        return false;
     }
 
     /// <summary>
@@ -559,7 +549,6 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsFile(std.basic_string* file)
     {
-        int result;
         if (*(uint*)((int)file + 16) != 0)
         {
             uint capacity = *(uint*)((int)file + 20);
@@ -568,20 +557,13 @@ internal unsafe partial class Module1
             {
                 text = *(sbyte**)file;
             }
-            if (*text != 92)
+            if (*text != '\\')
             {
-                text = (sbyte*)file;
-                if (16u <= capacity)
-                {
-                    text = *(sbyte**)file;
-                }
                 uint fileAttr = GetFileAttributesA(text);
-                result = ((fileAttr != uint.MaxValue && (fileAttr & 0x10u) == 0) ? 1 : 0);
-                return (byte)result != 0;
+                return fileAttr != uint.MaxValue && (fileAttr & 0x10u) == 0;
             }
         }
-        result = 0;
-        return (byte)result != 0;
+        return false;
     }
 
     /// <summary>
@@ -612,7 +594,7 @@ internal unsafe partial class Module1
             NetFileEnd(download, true);
         }
         *((byte*)download + 144) = 0;
-        return unchecked((uint)(*(int*)((int)pParam + 140)));
+        return (uint)*(int*)((int)pParam + 140);
     }
 
     /// <summary>
@@ -661,7 +643,7 @@ internal unsafe partial class Module1
         {
             text = *(sbyte**)_This;
         }
-        return FindSubstring(text, *(uint*)((int)_This + 16), _Off, _Ptr, checked((uint)length));
+        return FindSubstring(text, *(uint*)((int)_This + 16), _Off, _Ptr, (uint)length);
     }
 
     internal static unsafe uint StringLength(std.basic_string* _This)
@@ -686,7 +668,7 @@ internal unsafe partial class Module1
             }
             while (*end != 0);
         }
-        return StringAppend(_This, _Ptr, checked((uint)unchecked((int)end - (int)_Ptr)));
+        return StringAppend(_This, _Ptr, (uint)((int)end - (int)_Ptr));
     }
 
     /// <summary>
@@ -793,7 +775,7 @@ internal unsafe partial class Module1
             }
             while (*end != 0);
         }
-        return StringAppend(_This, _Ptr, checked((uint)unchecked((int)end - (int)_Ptr)));
+        return StringAppend(_This, _Ptr, (uint)((int)end - (int)_Ptr));
     }
 
     internal static unsafe uint GetEnvironmentVariable(sbyte* lpName, sbyte* lpBuffer, uint nSize)
@@ -826,8 +808,8 @@ internal unsafe partial class Module1
     internal static unsafe double DateSpanTotalSeconds(ATL.COleDateTimeSpan* _This)
     {
         double span = *(double*)_This;
-        double rounding = ((span >= 0.0) ? 5.787037037037037E-06 : (-5.787037037037037E-06));
-        return unchecked((long)((span + rounding) * 86400.0));
+        double rounding = span >= 0.0 ? 5.787037037037037E-06 : -5.787037037037037E-06;
+        return (long)((span + rounding) * 86400.0);
     }
 
     internal static unsafe ATL.COleDateTime* OleDateInit(ATL.COleDateTime* _This, double dtSrc)
@@ -927,13 +909,13 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool StringEmpty(std.basic_string* _This)
     {
-        return (byte)((0 == *(int*)((int)_This + 16)) ? 1u : 0u) != 0;
+        return *(int*)((int)_This + 16) == 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool CStringEquals(ATL.CStringT* str1, sbyte* psz2)
     {
-        return (byte)((0 == CStringCompare(str1, psz2)) ? 1u : 0u) != 0;
+        return CStringCompare(str1, psz2) == 0;
     }
 
     internal static unsafe std.basic_string* StringAssign(std.basic_string* _This, sbyte* _Ptr)
@@ -947,7 +929,7 @@ internal unsafe partial class Module1
             }
             while (*end != 0);
         }
-        return StringAssign(_This, _Ptr, checked((uint)unchecked((int)end - (int)_Ptr)));
+        return StringAssign(_This, _Ptr, (uint)((int)end - (int)_Ptr));
     }
 
     internal static unsafe void czh(CObject* _This)
@@ -1068,7 +1050,7 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ComboVectorEmpty(std.ll* _This)
     {
-        return (byte)((*(int*)_This == *(int*)((int)_This + 4)) ? 1u : 0u) != 0;
+        return *(int*)_This == *(int*)((int)_This + 4);
     }
 
     internal static unsafe void ComboVectorPushBack(std.ll* _This, CComboBox** _Val)
@@ -1097,7 +1079,7 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool StringVectorEmpty(std.hp* _This)
     {
-        return (byte)((*(int*)_This == *(int*)((int)_This + 4)) ? 1u : 0u) != 0;
+        return *(int*)_This == *(int*)((int)_This + 4);
     }
 
     internal static unsafe void StringVectorPushBack(std.hp* _This, std.basic_string* _Val)
@@ -1135,8 +1117,7 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool CStringNotEquals(ATL.CStringT* str1, sbyte* psz2)
     {
-        int result = ((CStringCompare(str1, psz2) != 0) ? 1 : 0);
-        return (byte)result != 0;
+        return CStringCompare(str1, psz2) != 0;
     }
 
     internal static unsafe CStatic*** StaticVectorLast(std.lm* _This)
@@ -1182,8 +1163,7 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool StaticVectorHasUnusedCapacity(std.lk* _This)
     {
-        int result = ((*(int*)((int)_This + 8) != *(int*)((int)_This + 4)) ? 1 : 0);
-        return (byte)result != 0;
+        return *(int*)((int)_This + 8) != *(int*)((int)_This + 4);
     }
 
     internal static unsafe CComboBox*** ComboVectorLast(std.lo* _This)
