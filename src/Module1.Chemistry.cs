@@ -980,10 +980,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Bool, the 8-bit types and strings are excluded.
+	/// True for the numeric types wider than one byte: bool, the 8-bit types and strings are excluded.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ffv(ValType.Type type)
+	internal static bool ValTypeIsMultiByteNumber(ValType.Type type)
 	{
 		switch (type)
 		{

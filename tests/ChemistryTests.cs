@@ -254,7 +254,7 @@ public unsafe class ChemistryTests
             ValTypeOf(1.0), ValTypeOf(Str("1")),
         };
         Assert.Equal(Enumerable.Range(0, 12).Select(i => (ValType.Type)i).ToArray(), types);
-        Assert.Equal("001110111110", new string(types.Select(t => ffv(t) ? '1' : '0').ToArray()));
+        Assert.Equal("001110111110", new string(types.Select(t => ValTypeIsMultiByteNumber(t) ? '1' : '0').ToArray()));
 
         byte* names = Block<byte>(16), entries = Block<byte>(3 * 28);
         string[] entryNames = { "alpha", "beta", "beta" };
