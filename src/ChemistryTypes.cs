@@ -1,4 +1,5 @@
-// Declarations of the native types that Module1.Chemistry.cs reaches by byte offset; the code declares no fields.
+// Declarations of the native types that Module1.Chemistry.cs reaches by byte offset; the code
+// declares no fields.
 namespace cs
 {
 	internal struct csRange { }

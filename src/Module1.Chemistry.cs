@@ -190,8 +190,8 @@ internal partial class Module1
 	internal unsafe static void DisplayPropertiesSetOption(ModelDisplayProperties* self, ModelDisplayOption value)
 	{
 		*(sbyte*)((nint)self + 42) = (sbyte)value;
-		// DisplayPropertiesChanged is called after the option byte is written, so the code behind it
-		// reads the new value.
+		// DisplayPropertiesChanged is called after the option byte is written, so the code behind
+		// it reads the new value.
 		DisplayPropertiesChanged(self);
 	}
 
@@ -215,8 +215,8 @@ internal partial class Module1
 	internal unsafe static void* ObjectDelete(ccObject* self, uint flags)
 	{
 		ObjectFree(self);
-		// Bit 0 of flags controls whether the 8-byte block is also freed after ObjectFree. Without it the
-		// object is only torn down in place.
+		// Bit 0 of flags controls whether the 8-byte block is also freed after ObjectFree. Without
+		// it the object is only torn down in place.
 		if ((flags & 1u) != 0u)
 		{
 			delete((void*)self, 8u);
@@ -554,8 +554,8 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsMainGroup(int e)
 	{
-		// This is true for 1 through 103 except the numbers IsTransitionMetal accepts, so e = 0 and any e
-		// above 103 give false.
+		// This is true for 1 through 103 except the numbers IsTransitionMetal accepts, so e = 0 and
+		// any e above 103 give false.
 		return (uint)(e - 1) <= 102u && !IsTransitionMetal(e);
 	}
 
@@ -909,7 +909,8 @@ internal partial class Module1
 		PeriodicTableFree(self);
 		if ((flags & 1u) != 0u)
 		{
-			// Bit 0 decides whether the 40-byte table block is freed after PeriodicTableFree has run.
+			// Bit 0 decides whether the 40-byte table block is freed after PeriodicTableFree has
+			// run.
 			delete((void*)self, 40u);
 		}
 		return (void*)self;
@@ -980,7 +981,8 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// True for the numeric types wider than one byte: bool, the 8-bit types and strings are excluded.
+	/// True for the numeric types wider than one byte: bool, the 8-bit types and strings are
+	/// excluded.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool ValTypeIsMultiByteNumber(ValType.Type type)

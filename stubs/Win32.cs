@@ -1,7 +1,7 @@
 // Stand-in for the Win32 API that the net-file download calls: file attributes, environment
-// variables, registry values (a key handle stands for an open Microsoft.Win32.RegistryKey) and window
-// messages (a window is a procedure registered under a handle; posted messages wait for the owner to
-// deliver).
+// variables, registry values (a key handle stands for an open Microsoft.Win32.RegistryKey) and
+// window messages (a window is a procedure registered under a handle; posted messages wait for the
+// owner to deliver).
 using System;
 using System.Collections.Generic;
 using System.IO;
